@@ -1,0 +1,18 @@
+using UnityEngine;
+using Fennolix.Environment.WellData;
+using Fennolix.Extensions;
+using Fennolix.SavingSystem;
+
+namespace Fennolix.Environment.Common
+{
+	public class WorldEvolution : MonoBehaviour
+	{
+		/// <summary>
+		/// Sets every well in the current save to a water level of 100.
+		/// </summary>
+		public void FillWells()
+		{
+			SavingManager.Instance.SaveData.CurrentWorld.Wells.ForEach(x => x.WaterLevel = 100);
+		}
+	}
+}

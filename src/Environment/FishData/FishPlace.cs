@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Fennolix.Environment.FishData
+{
+	public class FishPlace : MonoBehaviour
+	{
+	}
+}

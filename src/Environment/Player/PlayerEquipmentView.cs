@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Fennolix.Environment.Player
+{
+    /// <summary>
+    /// Has no members yet.
+    /// </summary>
+    public class PlayerEquipmentView : MonoBehaviour
+    {
+    }
+}

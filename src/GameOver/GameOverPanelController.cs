@@ -1,0 +1,9 @@
+namespace Fennolix.GameOver
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class GameOverPanelController
+    {
+    }
+}

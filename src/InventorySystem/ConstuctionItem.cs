@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Fennolix.InventorySystem
+{
+    [System.Serializable]
+    public class ConstuctionItem : Item
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Fennolix.InventorySystem
+{
+    public class FurnitureItem : Item
+    {
+    }
+}

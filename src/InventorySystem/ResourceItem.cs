@@ -1,0 +1,8 @@
+using System;
+
+namespace Fennolix.InventorySystem {
+    [Serializable]
+    public class ResourceItem : Item {
+        
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Fennolix.SavingSystem;
+
+namespace Fennolix.MainMenu
+{
+    public class SettingsScreenView : MonoBehaviour
+    {
+        [SerializeField] private Button _backButton;
+        [SerializeField] private Slider _detailDistanceSlider;
+        [SerializeField] private Slider _cameraDistanceSlider;
+        [SerializeField] private Slider _qualitySlider;
+        [SerializeField] private Text _qualityValueText;
+        [SerializeField] private Text _cameraDistanceValueText;
+        [SerializeField] private Text _detailDistanceValueText;
+        [SerializeField] private Toggle _shadowsToggle;
+        [SerializeField] private Toggle _soundsToggle;
+
+        [Header("Objects to see changes")]
+        [SerializeField] private Terrain _startTerrain;
+        [SerializeField] private Camera _camera;
+        
+        public event EventHandler OnBackButtonPressed;
+
+        /// <summary>
+        /// Must run before Show, which relies on these listeners to push the loaded slider values
+        /// to the terrain, camera and LOD bias.
+        /// </summary>
+        public void Init()
+        {
+            _backButton.onClick.AddListener(() => Save());
+            _shadowsToggle.onValueChanged.AddListener(_ => ShadowToggled(_));
+            _detailDistanceSlider.onValueChanged.AddListener(_ =>
+            {
+                // The cast truncates: 150.7 becomes 150, and the label shows the same whole
+                // number.
+                _startTerrain.detailObjectDistance = (int) _;
+                _detailDistanceValueText.text = ((int) _).ToString();
+            });
+            _cameraDistanceSlider.onValueChanged.AddListener(_ =>
+            {
+                _camera.farClipPlane = (int) _;
+                _cameraDistanceValueText.text = ((int) _).ToString();
+            });
+            _qualitySlider.onValueChanged.AddListener(_ =>
+            {
+                QualitySettings.lodBias = _;
+                _qualityValueText.text = _.ToString("0.0");
+            });
+
+                // Applies saved values directly, so the scene reflects them even before Show is
+                // called.
+                _startTerrain.detailObjectDistance =
+                    SavingManager.Instance.SaveData.Settings.DetailsDistance;
+                _camera.farClipPlane = SavingManager.Instance.SaveData.Settings.CameraDistance;
+                QualitySettings.lodBias = SavingManager.Instance.SaveData.Settings.LodBias;
+            
+        }
+
+        private void ShadowToggled(bool value)
+        {
+            QualitySettings.shadows = value ? ShadowQuality.HardOnly : ShadowQuality.Disable;
+        }
+
+        private void Save()
+        {
+            SavingManager.Instance.SaveData.Settings.DetailsDistance = (int)_detailDistanceSlider.value;
+            SavingManager.Instance.SaveData.Settings.CameraDistance = (int)_cameraDistanceSlider.value;
+            SavingManager.Instance.SaveData.Settings.LodBias = _qualitySlider.value;
+            SavingManager.Instance.SaveData.Settings.Sounds = _soundsToggle.isOn;
+            // Handlers run after the save data holds the current control values.
+            OnBackButtonPressed?.Invoke(this, EventArgs.Empty);
+        }
+        
+        public void Show()
+        {
+            // Setting a slider's value fires its listener only when the value changes, so the
+            // label is also set here. The slider clamps to its range, so an out-of-range saved
+            // value is written back clamped on Save.
+            _detailDistanceSlider.value = SavingManager.Instance.SaveData.Settings.DetailsDistance;
+            _detailDistanceValueText.text = _detailDistanceSlider.value.ToString();
+            _cameraDistanceSlider.value = SavingManager.Instance.SaveData.Settings.CameraDistance;
+            _cameraDistanceValueText.text = _cameraDistanceSlider.value.ToString();
+            _qualitySlider.value = SavingManager.Instance.SaveData.Settings.LodBias;
+            // "0.0" rounds only the label: a bias of 1.25 shows as "1.3" while lodBias keeps 1.25.
+            _qualityValueText.text = _qualitySlider.value.ToString("0.0");
+            _soundsToggle.isOn = SavingManager.Instance.SaveData.Settings.Sounds;
+            gameObject.SetActive(true);
+        }
+
+        public void Hide()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}
