@@ -1,5 +1,4 @@
 using System;
-using Settings;
 using SmartLocalization;
 using UnityEngine;
 using Fennolix.Core;

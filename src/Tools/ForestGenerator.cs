@@ -118,11 +118,11 @@ namespace Fennolix.Tools
                     if (landedValue == null || landedValue.Position.y < 60) continue;
                     
                     
-                    // MinForestCount (30) is reused as the rabbit threshold, giving about 30 of 99
-                    // rabbits and the rest deer.
+                    // MinForestCount (30) is reused as the pig threshold, giving about 30 of 99
+                    // pigs and the rest ducks.
                     var creatureType = Random.Range(1, 100) <= MinForestCount
-                        ? CreatureModel.CreatureType.Rabbit
-                        : CreatureModel.CreatureType.Deer;
+                        ? CreatureModel.CreatureType.Pig
+                        : CreatureModel.CreatureType.Duck;
                     forest.Animals.Add(new CreatureInWorld()
                         {CreatureType = creatureType, Position = landedValue.Position});
                 }
@@ -193,8 +193,8 @@ namespace Fennolix.Tools
                 return null;
 
             var creatureType = Random.Range(1, 100) <= MinForestCount
-                ? CreatureModel.CreatureType.Rabbit
-                : CreatureModel.CreatureType.Deer;
+                ? CreatureModel.CreatureType.Pig
+                : CreatureModel.CreatureType.Duck;
             var creature = new CreatureInWorld()
                 {CreatureType = creatureType, Position = landedValue.Position};
             return creature;

@@ -4,7 +4,6 @@ using Fennolix.Environment.CampData;
 using Fennolix.Environment.Common;
 using Fennolix.Environment.ForestData;
 using Fennolix.Environment.Player;
-using Fennolix.InventorySystem.ScriptableObjects;
 using Fennolix.SavingSystem.Repositories;
 
 namespace Fennolix.Environment.Animals

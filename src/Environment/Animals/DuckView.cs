@@ -2,7 +2,6 @@ using System;
 using UniRx;
 using UnityEngine;
 using Fennolix.Environment.Player;
-using Fennolix.InventorySystem.ScriptableObjects;
 
 namespace Fennolix.Environment.Animals
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Fennolix.Environment.WellData;
-using Fennolix.Extensions;
 using Fennolix.SavingSystem;
 
 namespace Fennolix.Environment.Common

@@ -1,0 +1,249 @@
+// Plays the part of Unity's scene files: builds the loading scene and the menu scene in C#,
+// with every serialized field the game reads set as the inspector would hold it.
+namespace Host
+{
+    using System.Linq;
+    using Fennolix.Ads;
+    using Fennolix.Components;
+    using Fennolix.Core;
+    using Fennolix.CoreUI;
+    using Fennolix.CraftSystem;
+    using Fennolix.Environment.CampData;
+    using Fennolix.Environment.Common;
+    using Fennolix.Environment.DepositData;
+    using Fennolix.Environment.FishData;
+    using Fennolix.Environment.ForestData;
+    using Fennolix.Environment.Player;
+    using Fennolix.Environment.Vehicles;
+    using Fennolix.Environment.WellData;
+    using Fennolix.BuildSystem;
+    using Fennolix.GameOver;
+    using Fennolix.InventorySystem;
+    using Fennolix.LoadingScreen;
+    using Fennolix.MainMenu;
+    using Fennolix.Tools;
+    using Fennolix.TutorialSystem;
+    using com.heparo.terrain.toolkit;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    public static class Scenes
+    {
+        public const string Loading = "LoadingScene";
+        public const string Menu = "FennolixMenuScene";
+        public const float OceanLevel = 58f;
+        public const int WorldSize = 2400;
+        public static readonly string[] Layers =
+            { "Ocean", "Terrain", "Buildable", "FoundationPosition", "WallPosition", "PillarPosition", "CeilingPosition", "StairsPosition" };
+
+        public static void Register()
+        {
+            for (var i = 0; i < Layers.Length; i++)
+            {
+                Engine.LayerNames[8 + i] = Layers[i];
+            }
+
+            UnityEngine.SceneManagement.SceneManager.RegisterScene(Loading, BuildLoading);
+            UnityEngine.SceneManagement.SceneManager.RegisterScene(Menu, BuildMenu);
+        }
+
+        private static void BuildLoading()
+        {
+            var canvas = Wiring.Make<Canvas>("LoadingCanvas", null, true);
+            Wiring.Make<LoadingScreenView>("LoadingScreen", canvas.transform, true);
+            var loading = Wiring.Make<LoadingComponent>("Loading", canvas.transform, true);
+            new Wiring().Wire(loading);
+        }
+
+        private static Terrain MakeTerrain(string name, Transform parent, int resolution, float size, float height)
+        {
+            var terrain = Wiring.Make<Terrain>(name, parent);
+            terrain.terrainData = new TerrainData { heightmapResolution = resolution, size = new Vector3(size, height, size) };
+            terrain.terrainData.alphamapResolution = resolution - 1;
+            terrain.terrainData.SetDetailResolution((resolution - 1) / 2, 16);
+            terrain.transform.position = new Vector3(-size / 2, 0, -size / 2);
+            terrain.gameObject.AddComponent<TerrainCollider>().terrainData = terrain.terrainData;
+            terrain.gameObject.layer = LayerMask.NameToLayer("Terrain");
+            return terrain;
+        }
+
+        private static void BuildMenu()
+        {
+            Assets.Load();
+            var w = new Wiring();
+
+            // Cameras, terrains, light and sound.
+            var menuCamera = Wiring.Make<Camera>("MenuCamera");
+            menuCamera.tag = "MainCamera";
+            menuCamera.transform.position = new Vector3(0, 120, -200);
+            var startTerrain = MakeTerrain("StartTerrain", null, 129, 400, 200);
+            var dayNight = w.MakeShared<DayNight>("DayNight");
+            dayNight.sun = Wiring.Make<Light>("Sun", dayNight.transform);
+            dayNight.sun.intensity = 1f;
+            Wiring.Set(dayNight, "_skybox", RenderSettings.skybox = new Material());
+            dayNight.currentTimeOfDay = 0.3f;
+            w.MakeShared<SoundsManagerView>("Sounds");
+            w.MakeShared<GoogleAdsManager>("GoogleAds");
+
+            // The world, inactive until the game switches to it.
+            var world = Wiring.Make("World");
+            var holder = Wiring.Make("CurrentWorld", world.transform).transform;
+            var terrain = MakeTerrain("Terrain", world.transform, 513, WorldSize, 600);
+            var ocean = Wiring.Make<BoxCollider>("Ocean", world.transform);
+            ocean.isTrigger = true;
+            ocean.size = new Vector3(WorldSize * 2, 0.2f, WorldSize * 2);
+            ocean.center = new Vector3(0, -0.1f, 0);
+            ocean.transform.position = new Vector3(0, OceanLevel, 0);
+            ocean.tag = "Ocean";
+            ocean.gameObject.layer = LayerMask.NameToLayer("Ocean");
+            var landscape = w.Share(terrain.gameObject.AddComponent<LandscapeGenerator>());
+            w.Share(terrain.gameObject.AddComponent<TerrainToolkit>());
+            Wiring.Set(landscape, "_terrain", terrain);
+            Wiring.Set(landscape, "_oceanGameObject", ocean.gameObject);
+            var frame = w.MakeShared<WorldFrameView>("WorldFrame", world.transform);
+            var frameObject = frame.gameObject;
+            w.Share(frameObject.AddComponent<WorldEvolution>());
+            w.Share(frameObject.AddComponent<ParticlesPoolView>());
+            foreach (var loader in new MonoBehaviour[]
+            {
+                frameObject.AddComponent<ForestWorldLoader>(), frameObject.AddComponent<DepositWorldLoader>(),
+                frameObject.AddComponent<WellWorldLoader>(), frameObject.AddComponent<FishWorldLoader>(),
+                frameObject.AddComponent<CampWorldLoader>(), frameObject.AddComponent<ItemsInWorldLoader>(),
+                frameObject.AddComponent<ConstructionsInWorldLoader>(), frameObject.AddComponent<CreaturesInWorldLoader>(),
+            })
+            {
+                w.Share(loader);
+                Wiring.Set(loader, "_currentWorldHolder", holder);
+            }
+
+            Wiring.Set(frame, "_currentWorldHolder", holder);
+
+            // The player with its camera and hands.
+            var player = Wiring.Make("Player");
+            player.SetActive(false);
+            player.transform.position = new Vector3(0, 100, 0);
+            player.AddComponent<Rigidbody>().mass = 1f;
+            var capsule = player.AddComponent<CapsuleCollider>();
+            capsule.height = 2f;
+            capsule.radius = 0.4f;
+            var playerView = w.Share(player.AddComponent<PlayerView>());
+            var movement = w.Share(player.AddComponent<PlayerMovementView>());
+            movement.capsuleCollider = capsule;
+            movement.rigidbody = player.GetComponent<Rigidbody>();
+            var mouseLook = w.Share(player.AddComponent<MouseLook>());
+            var build = w.Share(player.AddComponent<PlayerBuildView>());
+            var interactor = w.Share(player.AddComponent<PlayerObjectsInteractor>());
+            var camera = Wiring.Make<Camera>("MainCamera", player.transform);
+            camera.tag = "MainCamera";
+            camera.transform.localPosition = new Vector3(0, 0.8f, 0);
+            interactor.camera = camera;
+            build.camera = camera.transform;
+            Wiring.Set(build, "_currentWorldHolder", holder);
+            var underwater = w.Share(camera.gameObject.AddComponent<UnderwaterCameraView>());
+            Wiring.Set(underwater, "_ocean", ocean.transform);
+            var hands = w.Share(Wiring.Make<HandView>("Hands", camera.transform));
+            Prefabs.RegisterHandClips(hands.gameObject.AddComponent<Animator>());
+            var area = Wiring.Make<PlayableAreaView>("PlayableArea", player.transform);
+            area.gameObject.layer = 2;
+            var sphere = area.gameObject.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 60f;
+            Wiring.Set(playerView, "_sphereLayerMask", (LayerMask)LayerMask.GetMask("Default"));
+
+            // The menu canvas with its four screens.
+            var menuCanvas = Wiring.Make<Canvas>("MainMenuCanvas", null, true);
+            var menu = w.MakeShared<MainMenuView>("MainMenu", menuCanvas.transform, true);
+            w.MakeShared<MainScreenView>("MainScreen", menu.transform, true);
+            w.MakeShared<CharactersScreenView>("CharactersScreen", menu.transform, true);
+            var worlds = w.MakeShared<WorldsScreenView>("WorldsScreen", menu.transform, true);
+            var settings = w.MakeShared<SettingsScreenView>("SettingsScreen", menu.transform, true);
+            Wiring.Set(settings, "_startTerrain", startTerrain);
+            Wiring.Set(settings, "_camera", menuCamera);
+
+            // The world canvas: player interface, panels, joystick, look area and tutorial.
+            var worldCanvas = Wiring.Make<Canvas>("WorldCanvas", null, true);
+            var look = Wiring.Make<CameraMoveRotator>("CameraArea", worldCanvas.transform, true);
+            look.Player = player.transform;
+            w.Share(look);
+            w.Share(look.gameObject.AddComponent<InteractorAreaView>());
+            var joystick = w.MakeShared<Joystick>("MobileJoystick", worldCanvas.transform, true);
+            ((RectTransform)joystick.transform).sizeDelta = new Vector2(200, 200);
+            var ui = w.MakeShared<PlayerWorldUIView>("PlayerWorldUI", worldCanvas.transform, true);
+            w.MakeShared<PlayerUIView>("PlayerUI", ui.transform, true);
+            var inventory = w.MakeShared<InventoryPanelView>("InventoryPanel", ui.transform, true);
+            w.MakeShared<InventoryTooltipView>("InventoryTooltip", inventory.transform, true);
+            var craft = w.MakeShared<CraftPanelView>("CraftPanel", ui.transform, true);
+            w.MakeShared<CraftTooltipView>("CraftTooltip", craft.transform, true);
+            w.MakeShared<BuildPanelView>("BuildPanel", ui.transform, true);
+            w.MakeShared<SelectConstructionView>("SelectConstruction", ui.transform, true);
+            w.MakeShared<InventoryCraftTabsView>("InventoryCraftTabs", ui.transform, true);
+            w.MakeShared<VehiclesPanelView>("VehiclesPanel", ui.transform, true);
+            w.MakeShared<GameOverPanelView>("GameOverPanel", worldCanvas.transform, true);
+            var tutorial = w.MakeShared<TutorialView>("Tutorial", worldCanvas.transform, true);
+            Wiring.Set(tutorial, "_tasks", Assets.TutorialTasks);
+            Wiring.Set(tutorial, "_playerGameObject", player);
+            Wiring.Set(tutorial, "_camera", camera.gameObject);
+            Wiring.Set(tutorial, "_movementJoystick", joystick.transform);
+            Wiring.Set(tutorial, "_cameraArea", look.transform);
+            Wiring.Set(tutorial, "_cookie", Assets.ItemPrefab(44).gameObject);
+
+            // The game's own roots.
+            var core = w.MakeShared<CoreGameView>("CoreGame");
+            core.gameObject.SetActive(false);
+            Wiring.Set(core, "_mainCamera", camera);
+            var switcher = w.MakeShared<GameStateSwitcher>("GameStateSwitcher");
+            Wiring.Set(switcher, "_mainMenuCanvas", menuCanvas);
+            Wiring.Set(switcher, "_worldCanvas", worldCanvas);
+            Wiring.Set(switcher, "_startTerrain", startTerrain);
+            Wiring.Set(switcher, "_worldGameObject", world);
+            Wiring.Set(switcher, "_player", player);
+            Wiring.Set(switcher, "_mainMenuCamera", menuCamera.gameObject);
+            worldCanvas.gameObject.SetActive(false);
+            world.SetActive(false);
+
+            var roots = new[] { menuCanvas.gameObject, worldCanvas.gameObject, core.gameObject, switcher.gameObject, player, world, dayNight.gameObject };
+            Prefabs.Fill(roots);
+            Assets.Fill(roots);
+            foreach (var root in roots)
+            {
+                w.WireAll(root);
+            }
+
+            // Views that the tutorial lifts above its dark background are the ones the other views hold.
+            var tooltip = inventory.GetComponentInChildren<InventoryTooltipView>(true);
+            var tabs = ui.GetComponentInChildren<InventoryCraftTabsView>(true);
+            var playerUi = ui.GetComponentInChildren<PlayerUIView>(true);
+            Wiring.Set(tutorial, "_health", playerUi.GetComponentInChildren<HealthbarView>(true).transform);
+            Wiring.Set(tutorial, "_hungry", playerUi.GetComponentInChildren<HungerbarView>(true).transform);
+            Wiring.Set(tutorial, "_inventoryButton", Wiring.Get<Button>(ui, "_inventoryButton"));
+            Wiring.Set(tutorial, "_useButton", Wiring.Get<Button>(tooltip, "_useButton").transform);
+            Wiring.Set(tutorial, "_equipButton", Wiring.Get<Button>(tooltip, "_equipButton").transform);
+            Wiring.Set(tutorial, "_inventoryTab", Wiring.Get<InventoryTabView>(tabs, "_inventoryTabButton").transform);
+            Wiring.Set(tutorial, "_craftTab", Wiring.Get<InventoryTabView>(tabs, "_craftTabButton").transform);
+            Wiring.Set(tutorial, "_implementsTab", Wiring.Get<InventoryTabView>(craft, "_implementsTab").transform);
+            Wiring.Set(tutorial, "_craftButton", Wiring.Get<Button>(craft.GetComponentInChildren<CraftTooltipView>(true), "_craftButton").transform);
+
+            // Popups slide between points that stand beside them, not inside them.
+            foreach (var popup in menuCanvas.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c is CharacterPopupView || c is WorldPopupView)
+                         .Concat(worldCanvas.GetComponentsInChildren<GameOverPopupView>(true)))
+            {
+                var y = 0f;
+                foreach (var point in new[] { "_topPopupPoint", "_middlePopupPoint", "_bottomPopupPoint" })
+                {
+                    var t = Wiring.Get<Transform>(popup, point);
+                    t.SetParent(popup.transform.parent, false);
+                    t.localPosition = new Vector3(0, 600 - y, 0);
+                    y += 600;
+                }
+            }
+
+            foreach (var bar in worldCanvas.GetComponentsInChildren<RectTransform>(true).Where(r => r.name == "ProgressbarRectTransform"))
+            {
+                bar.sizeDelta = new Vector2(200, 20);
+            }
+
+            worldCanvas.GetComponentsInChildren<Fennolix.Components.DangerBarComponent>(true).ToList()
+                .ForEach(d => Wiring.Set(d, "_dangerColor", Color.red));
+        }
+    }
+}
