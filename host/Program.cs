@@ -12,6 +12,7 @@ namespace Host
             var data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FennolixSurvival");
             var language = "en";
             var seed = Environment.TickCount;
+            string log = null;
             TextReader input = Console.In;
             for (var i = 0; i < args.Length; i++)
             {
@@ -20,6 +21,7 @@ namespace Host
                     case "--data": data = args[++i]; break;
                     case "--lang": language = args[++i]; break;
                     case "--seed": seed = int.Parse(args[++i]); break;
+                    case "--log": log = args[++i]; break;
                     default: input = new StreamReader(args[i]); break;
                 }
             }
@@ -37,6 +39,11 @@ namespace Host
                 {
                     Console.WriteLine("? " + e.Message);
                 }
+            }
+
+            if (log != null)
+            {
+                File.WriteAllText(log, UnityEngine.Engine.Log.ToString());
             }
 
             return 0;

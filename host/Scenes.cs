@@ -82,6 +82,7 @@ namespace Host
             dayNight.sun.intensity = 1f;
             Wiring.Set(dayNight, "_skybox", RenderSettings.skybox = new Material());
             dayNight.currentTimeOfDay = 0.3f;
+            dayNight.enabled = false;
             w.MakeShared<SoundsManagerView>("Sounds");
             w.MakeShared<GoogleAdsManager>("GoogleAds");
 
@@ -204,7 +205,7 @@ namespace Host
             var roots = new[] { menuCanvas.gameObject, worldCanvas.gameObject, core.gameObject, switcher.gameObject, player, world, dayNight.gameObject };
             Prefabs.Fill(roots);
             Assets.Fill(roots);
-            foreach (var root in roots)
+            foreach (var root in roots.Where(r => r != worldCanvas.gameObject).Append(ui.gameObject).Append(look.gameObject))
             {
                 w.WireAll(root);
             }
@@ -222,6 +223,15 @@ namespace Host
             Wiring.Set(tutorial, "_craftTab", Wiring.Get<InventoryTabView>(tabs, "_craftTabButton").transform);
             Wiring.Set(tutorial, "_implementsTab", Wiring.Get<InventoryTabView>(craft, "_implementsTab").transform);
             Wiring.Set(tutorial, "_craftButton", Wiring.Get<Button>(craft.GetComponentInChildren<CraftTooltipView>(true), "_craftButton").transform);
+            w.WireAll(worldCanvas.gameObject);
+
+            // What the scene holds switched off until the game shows it.
+            foreach (var hidden in new Component[] { Wiring.Get<VehiclesPanelView>(ui, "_vehiclesPanelView"), Wiring.Get<Text>(ui, "_loadingText"),
+                         Wiring.Get<Text>(worlds, "_loadingText"), Wiring.Get<RectTransform>(playerUi, "_hitEffect"),
+                         ui.GetComponentInChildren<SelectConstructionView>(true), playerUi.GetComponentInChildren<OxygenbarView>(true), Wiring.Get<GameObject>(underwater, "_underwaterEffect").transform })
+            {
+                hidden.gameObject.SetActive(false);
+            }
 
             // Popups slide between points that stand beside them, not inside them.
             foreach (var popup in menuCanvas.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c is CharacterPopupView || c is WorldPopupView)
@@ -234,6 +244,24 @@ namespace Host
                     t.SetParent(popup.transform.parent, false);
                     t.localPosition = new Vector3(0, 600 - y, 0);
                     y += 600;
+                }
+            }
+
+            foreach (var popup in menuCanvas.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c is CharacterPopupView || c is WorldPopupView))
+            {
+                var create = Wiring.Get<GameObject>(popup, popup is WorldPopupView ? "_createWorldPanel" : "_createCharacterPanel").transform;
+                var confirm = Wiring.Get<GameObject>(popup, "_confirmPanel").transform;
+                foreach (var field in new[] { "_nameInputField", "_okayButton", "_closeButton", "_percentCompletedText", "_enableTutorialToggle" })
+                {
+                    if (popup is WorldPopupView || !field.StartsWith("_p") && !field.StartsWith("_e"))
+                    {
+                        Wiring.Get<Component>(popup, field).transform.SetParent(create, false);
+                    }
+                }
+
+                foreach (var field in new[] { "_confirmText", "_confirmButton", "_cancelButton" })
+                {
+                    Wiring.Get<Component>(popup, field).transform.SetParent(confirm, false);
                 }
             }
 

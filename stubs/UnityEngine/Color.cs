@@ -1,13 +1,14 @@
 // Stand-in for Unity's engine part UnityEngine.Color (engine not available here), written for this project.
 using System;
+using System.Runtime.Serialization;
 using System.Globalization;
 
 namespace UnityEngine
 {
-    [Serializable]
+    [Serializable, DataContract]
     public struct Color : IEquatable<Color>
     {
-        public float r, g, b, a;
+        [DataMember] public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 

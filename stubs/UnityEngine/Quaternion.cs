@@ -1,13 +1,14 @@
 // Stand-in for Unity's engine part UnityEngine.Quaternion (engine not available here), written for this project.
 using System;
+using System.Runtime.Serialization;
 using System.Globalization;
 
 namespace UnityEngine
 {
-    [Serializable]
+    [Serializable, DataContract]
     public struct Quaternion : IEquatable<Quaternion>
     {
-        public float x, y, z, w;
+        [DataMember] public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);

@@ -1,13 +1,15 @@
 // Stand-in for Unity's engine part UnityEngine.Vector2/Vector3/Vector4 (engine not available here), written for this project.
+// Only the components are data (as Unity serializes them): the computed properties stay out of saves.
 using System;
+using System.Runtime.Serialization;
 using System.Globalization;
 
 namespace UnityEngine
 {
-    [Serializable]
+    [Serializable, DataContract]
     public struct Vector2 : IEquatable<Vector2>
     {
-        public float x, y;
+        [DataMember] public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static Vector2 zero => new Vector2(0, 0);
@@ -68,10 +70,10 @@ namespace UnityEngine
         internal static string F(float v) => v.ToString("F1", CultureInfo.InvariantCulture);
     }
 
-    [Serializable]
+    [Serializable, DataContract]
     public struct Vector3 : IEquatable<Vector3>
     {
-        public float x, y, z;
+        [DataMember] public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
@@ -146,10 +148,10 @@ namespace UnityEngine
         public string ToString(string format) => $"({x.ToString(format, CultureInfo.InvariantCulture)}, {y.ToString(format, CultureInfo.InvariantCulture)}, {z.ToString(format, CultureInfo.InvariantCulture)})";
     }
 
-    [Serializable]
+    [Serializable, DataContract]
     public struct Vector4 : IEquatable<Vector4>
     {
-        public float x, y, z, w;
+        [DataMember] public float x, y, z, w;
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Vector4 zero => new Vector4(0, 0, 0, 0);
         public static Vector4 one => new Vector4(1, 1, 1, 1);
