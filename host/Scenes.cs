@@ -83,7 +83,7 @@ namespace Host
             Wiring.Set(dayNight, "_skybox", RenderSettings.skybox = new Material());
             dayNight.currentTimeOfDay = 0.3f;
             dayNight.enabled = false;
-            w.MakeShared<SoundsManagerView>("Sounds");
+            var sounds = w.MakeShared<SoundsManagerView>("Sounds");
             w.MakeShared<GoogleAdsManager>("GoogleAds");
 
             // The world, inactive until the game switches to it.
@@ -172,6 +172,7 @@ namespace Host
             var ui = w.MakeShared<PlayerWorldUIView>("PlayerWorldUI", worldCanvas.transform, true);
             w.MakeShared<PlayerUIView>("PlayerUI", ui.transform, true);
             var inventory = w.MakeShared<InventoryPanelView>("InventoryPanel", ui.transform, true);
+            Wiring.Set(inventory, "_currentWorldHolder", holder);
             w.MakeShared<InventoryTooltipView>("InventoryTooltip", inventory.transform, true);
             var craft = w.MakeShared<CraftPanelView>("CraftPanel", ui.transform, true);
             w.MakeShared<CraftTooltipView>("CraftTooltip", craft.transform, true);
@@ -187,6 +188,7 @@ namespace Host
             Wiring.Set(tutorial, "_movementJoystick", joystick.transform);
             Wiring.Set(tutorial, "_cameraArea", look.transform);
             Wiring.Set(tutorial, "_cookie", Assets.ItemPrefab(44).gameObject);
+            Wiring.Set(w.MakeShared<PlayerMovementLookTutorialView>("PlayerMovementLookTutorialView", tutorial.transform, true), "_player", player.transform);
 
             // The game's own roots.
             var core = w.MakeShared<CoreGameView>("CoreGame");
@@ -205,7 +207,7 @@ namespace Host
             var roots = new[] { menuCanvas.gameObject, worldCanvas.gameObject, core.gameObject, switcher.gameObject, player, world, dayNight.gameObject };
             Prefabs.Fill(roots);
             Assets.Fill(roots);
-            foreach (var root in roots.Where(r => r != worldCanvas.gameObject).Append(ui.gameObject).Append(look.gameObject))
+            foreach (var root in roots.Where(r => r != worldCanvas.gameObject).Append(ui.gameObject).Append(look.gameObject).Append(sounds.gameObject))
             {
                 w.WireAll(root);
             }
@@ -228,9 +230,22 @@ namespace Host
             // What the scene holds switched off until the game shows it.
             foreach (var hidden in new Component[] { Wiring.Get<VehiclesPanelView>(ui, "_vehiclesPanelView"), Wiring.Get<Text>(ui, "_loadingText"),
                          Wiring.Get<Text>(worlds, "_loadingText"), Wiring.Get<RectTransform>(playerUi, "_hitEffect"),
-                         ui.GetComponentInChildren<SelectConstructionView>(true), playerUi.GetComponentInChildren<OxygenbarView>(true), Wiring.Get<GameObject>(underwater, "_underwaterEffect").transform })
+                         ui.GetComponentInChildren<SelectConstructionView>(true), playerUi.GetComponentInChildren<OxygenbarView>(true), Wiring.Get<GameObject>(underwater, "_underwaterEffect").transform,
+                         tutorial.GetComponentInChildren<GoalPanelView>(true), tutorial.GetComponentInChildren<TaskConditionsPanelView>(true) })
             {
                 hidden.gameObject.SetActive(false);
+            }
+
+            // The device tabs show only when a device opens them.
+            foreach (var tab in new[] { "_smelterTab", "_cauldronTab", "_campfireTab", "_anvilTab", "_workshopTab" })
+            {
+                Wiring.Get<InventoryTabView>(craft, tab).gameObject.SetActive(false);
+            }
+
+            // Button captions sit inside their buttons.
+            foreach (var (view, button) in new (Component, string)[] { (tooltip, "_equipButton"), (craft.GetComponentInChildren<CraftTooltipView>(true), "_craftButton") })
+            {
+                Wiring.Get<Text>(view, button + "Text").transform.SetParent(Wiring.Get<Button>(view, button).transform, false);
             }
 
             // Popups slide between points that stand beside them, not inside them.
@@ -271,7 +286,51 @@ namespace Host
             }
 
             worldCanvas.GetComponentsInChildren<Fennolix.Components.DangerBarComponent>(true).ToList()
-                .ForEach(d => Wiring.Set(d, "_dangerColor", Color.red));
+                .ForEach(d =>
+                {
+                    Wiring.Set(d, "_dangerColor", Color.red);
+                    Wiring.Set(d, "_imageRectTransform", Wiring.Get<Image>(d, "_image").rectTransform);
+                });
+            Wiring.Get<RectTransform>(worldCanvas.GetComponentInChildren<GameOverPanelView>(true), "_darkEffectBackground").gameObject.AddComponent<Image>().color = Color.black;
+            SetUpMenu(menuCanvas, settings, worlds);
+            var worldLoading = Wiring.Get<Text>(ui, "_loadingText");
+            Wiring.Set(worldLoading.gameObject.AddComponent<LocalizationView>(), "_localizationPair", new LocalizationView.LocalizationPair { Text = worldLoading, Key = "#LOADING" });
+        }
+
+        /// <summary>The settings sliders' ranges, and the menu's labels shown through LocalizationViews.</summary>
+        private static void SetUpMenu(Canvas menuCanvas, SettingsScreenView settings, WorldsScreenView worlds)
+        {
+            foreach (var (field, min, max, whole) in new[] { ("_detailDistanceSlider", 10f, 250f, true), ("_cameraDistanceSlider", 100f, 1000f, true), ("_qualitySlider", 0.3f, 2f, false) })
+            {
+                var slider = Wiring.Get<Slider>(settings, field);
+                slider.minValue = min;
+                slider.maxValue = max;
+                slider.wholeNumbers = whole;
+            }
+
+            void Localize(Text text, string key) =>
+                Wiring.Set(text.gameObject.AddComponent<LocalizationView>(), "_localizationPair", new LocalizationView.LocalizationPair { Text = text, Key = key });
+            var labels = new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["PlayButton"] = "#PLAY", ["SettingsButton"] = "#SETTINGS", ["BackButton"] = "#BACK", ["CharactersScreen"] = "#CHARACTERS",
+                ["WorldsScreen"] = "#WORLDS", ["SettingsScreen"] = "#SETTINGS", ["CreateCharacterButton"] = "#CREATE_CHARACTER",
+                ["CreateWorldButton"] = "#CREATE_WORLD", ["CreateCharacterPanel"] = "#ENTER_NAME", ["CreateWorldPanel"] = "#ENTER_NAME",
+                ["CloseButton"] = "#CLOSE", ["ConfirmButton"] = "#YES", ["CancelButton"] = "#CANCEL", ["EnableTutorialToggle"] = "#TUTORIAL",
+                ["DetailDistanceSlider"] = "#DETAIL_DISTANCE", ["CameraDistanceSlider"] = "#CAMERA_DISTANCE", ["QualitySlider"] = "#QUALITY",
+                ["ShadowsToggle"] = "#SHADOWS", ["SoundsToggle"] = "#SOUNDS", ["RemoveButton"] = "#REMOVE",
+            };
+            var items = new Component[] { Wiring.Get<CharacterListItemView>(menuCanvas.GetComponentInChildren<CharactersScreenView>(true), "_characterListItemPrefab"),
+                Wiring.Get<WorldListItemView>(worlds, "_worldListItemPrefab") };
+            foreach (var owner in items.Append(menuCanvas).SelectMany(c => c.GetComponentsInChildren<Transform>(true)).Where(t => labels.ContainsKey(t.name)).ToList())
+            {
+                Localize(Wiring.Make<Text>("Label", owner, true), labels[owner.name]);
+            }
+
+            var characterPopup = menuCanvas.GetComponentInChildren<CharacterPopupView>(true);
+            Localize(Wiring.Make<Text>("Label", Wiring.Get<Button>(characterPopup, "_okayButton").transform, true), "#OK");
+            var worldPopup = menuCanvas.GetComponentInChildren<WorldPopupView>(true);
+            Wiring.Get<Text>(worldPopup, "_okayButtonText").transform.SetParent(Wiring.Get<Button>(worldPopup, "_okayButton").transform, false);
+            Localize(Wiring.Get<Text>(worlds, "_loadingText"), "#LOADING");
         }
     }
 }

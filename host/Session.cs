@@ -71,10 +71,17 @@ namespace Host
                 || o.transform.Cast<Transform>().Any(c => c.gameObject.activeSelf && c.GetComponent<Text>() is Text t && t.text == segment);
         }
 
-        /// <summary>The active object whose name, or path ending, is NAME (`A/B`: B below A).</summary>
+        /// <summary>The active object whose name, or path ending, is NAME (`A/B`: B below A; `NAME#N`: the Nth such).</summary>
         public static GameObject FindNamed(string name)
         {
-            var parts = name.Split('/');
+            var hash = name.LastIndexOf('#');
+            if (!(hash > 0 && int.TryParse(name.Substring(hash + 1), out var nth)))
+            {
+                nth = 1;
+                hash = name.Length;
+            }
+
+            var parts = name.Substring(0, hash).Split('/');
             foreach (var o in Objects())
             {
                 if (!Matches(o, parts[^1]))
@@ -91,7 +98,7 @@ namespace Host
                     }
                 }
 
-                if (i < 0)
+                if (i < 0 && --nth == 0)
                 {
                     return o;
                 }
@@ -146,7 +153,15 @@ namespace Host
                 case "stick":
                     var stick = Find<Joystick>() ?? throw new ArgumentException("no joystick on screen");
                     stick.SetInput(Number(1), Number(2));
-                    Engine.Run(Number(3));
+                    if (words.Length > 4)
+                    {
+                        this.Hold(words[4], Number(3));
+                    }
+                    else
+                    {
+                        Engine.Run(Number(3));
+                    }
+
                     stick.SetInput(0, 0);
                     break;
                 case "drag":
@@ -274,13 +289,49 @@ namespace Host
             return Mathf.RoundToInt(fill * 100).ToString(Invariant) + "%";
         }
 
+        /// <summary>A slot as the player sees it: item name, stack count, wear, equipped and selected marks.</summary>
+        private static string SlotText(Fennolix.InventorySystem.InventorySlotView slot)
+        {
+            var item = Wiring.Get<Fennolix.InventorySystem.Item>(slot, "_cachedItem");
+            if (item == null)
+            {
+                return "empty";
+            }
+
+            var text = SmartLocalization.LanguageManager.Instance.GetTextValue(item.Name);
+            var count = Wiring.Get<Text>(slot, "_countText");
+            var bar = Wiring.Get<Component>(slot, "_durabilityBarView");
+            text += count.gameObject.activeSelf ? " x" + count.text : string.Empty;
+            text += bar.gameObject.activeSelf ? $" {Wiring.Get<int>(bar, "_currentValue")}/{Wiring.Get<int>(bar, "_maxValue")}" : string.Empty;
+            text += Wiring.Get<Image>(slot, "_contentImage").color == Color.black ? " equipped" : string.Empty;
+            return text + (Wiring.Get<Image>(slot, "_slotImage").color == Wiring.Get<Color>(slot, "_selectedColor") ? " selected" : string.Empty);
+        }
+
         public static string Show()
         {
             var s = new StringBuilder();
             var panels = new List<string>();
+            var slots = new Dictionary<string, int>();
             foreach (var o in Objects())
             {
                 if (!o.activeInHierarchy || !(o.transform is RectTransform))
+                {
+                    continue;
+                }
+
+                var item = (Component)o.GetComponentInParent<Fennolix.InventorySystem.InventorySlotView>() ?? o.GetComponentInParent<Fennolix.CraftSystem.RecipeListItemView>();
+                if (item is Fennolix.InventorySystem.InventorySlotView slot && item.gameObject == o)
+                {
+                    var name = o.name.Replace("(Clone)", string.Empty);
+                    slots[name] = slots.GetValueOrDefault(name) + 1;
+                    s.AppendLine($"[{name}/Button#{slots[name]}: {SlotText(slot)}]");
+                }
+                else if (item is Fennolix.CraftSystem.RecipeListItemView recipe && item.gameObject == o)
+                {
+                    s.AppendLine($"{o.name.Replace("(Clone)", string.Empty)}: {Wiring.Get<Text>(recipe, "_itemNameText").text} {Wiring.Get<Text>(recipe, "_itemCountText").text}");
+                }
+
+                if (item != null)
                 {
                     continue;
                 }
@@ -315,7 +366,7 @@ namespace Host
                     }
                 }
 
-                if (o.GetComponents<MonoBehaviour>().Any(m => m.GetType().Namespace?.StartsWith("Fennolix") == true && m.GetType().Name.EndsWith("View")))
+                if (o.GetComponents<MonoBehaviour>().Any(m => m.GetType().Namespace?.StartsWith("Fennolix") == true && m.GetType().Name.EndsWith("View") && !(m is Fennolix.Tools.LocalizationView)))
                 {
                     panels.Add(o.name);
                 }

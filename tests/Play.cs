@@ -24,6 +24,16 @@ namespace Tests
 
             UnityEngine.Application.persistentDataPath = Data;
             typeof(SavingManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+            // A new process starts with no handlers on the game's static events (the last session's controllers stay subscribed).
+            foreach (var type in typeof(SavingManager).Assembly.GetTypes())
+            {
+                foreach (var e in type.GetEvents(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+                {
+                    type.GetField(e.Name, BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
+                }
+            }
+
             return new Session(Data, language, seed);
         }
 
@@ -40,9 +50,9 @@ namespace Tests
         }
 
         /// <summary>A character Bob on a new world Isle, loaded and on screen.</summary>
-        public static Session InWorld(bool tutorial = false, int seed = 1)
+        public static Session InWorld(bool tutorial = false, int seed = 1, string language = "en")
         {
-            var session = Start(seed: seed);
+            var session = Start(seed: seed, language: language);
             session.Run("click PlayButton", "click CreateCharacterButton", "type NameInputField Bob", "click OkayButton", "wait 1",
                 "click Bob/ItemButton", "wait 1", "click CreateWorldButton", "type NameInputField Isle");
             if (!tutorial)

@@ -45,6 +45,7 @@ namespace Fennolix.MainMenu
 				SavingManager.Instance.SaveData.Characters.FirstOrDefault(x => x.Id == _model.CurrentPopupCharacterId);
 			
 			SavingManager.Instance.SaveData.Characters.Remove(character);
+			SavingManager.Instance.Save();
 
 			// Cleared so a later confirm cannot act on a character that is already gone.
 			_model.CurrentPopupCharacterId = null;
@@ -79,6 +80,7 @@ namespace Fennolix.MainMenu
 				HnP = 100,
 				Oxygen = 30
 			});
+			SavingManager.Instance.Save();
 			
 			_view.UpdateSlots();
 		}

@@ -69,6 +69,7 @@ namespace Fennolix.MainMenu
             SavingManager.Instance.SaveData.Settings.CameraDistance = (int)_cameraDistanceSlider.value;
             SavingManager.Instance.SaveData.Settings.LodBias = _qualitySlider.value;
             SavingManager.Instance.SaveData.Settings.Sounds = _soundsToggle.isOn;
+            SavingManager.Instance.Save();
             // Handlers run after the save data holds the current control values.
             OnBackButtonPressed?.Invoke(this, EventArgs.Empty);
         }

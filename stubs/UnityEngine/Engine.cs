@@ -85,6 +85,8 @@ namespace UnityEngine
         // ---- reset ----
         public static void Reset()
         {
+            // As when the player quits: the scene's behaviours get OnDisable before everything goes.
+            foreach (var t in roots.ToArray()) if (!t.go.destroyed && t.go.activeSelf) t.go.SetActive(false);
             foreach (var t in roots.ToArray()) MarkDestroyed(t.go);
             foreach (var t in prefabRoots.ToArray()) MarkDestroyed(t.go);
             roots.Clear(); prefabRoots.Clear(); behaviours.Clear(); pendingStart.Clear(); pendingDestroy.Clear();

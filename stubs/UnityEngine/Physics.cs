@@ -76,8 +76,24 @@ namespace UnityEngine
             }
         }
 
+        [NonSerialized] long syncedAt = -1;
+        [NonSerialized] bool shapeChanged;
+
         internal bool Live => !destroyed && m_Enabled && gameObject != null && gameObject.activeInHierarchy;
-        protected void Changed() => Physics.MarkChanged(this);
+        protected void Changed() { shapeChanged = true; Physics.MarkChanged(this); }
+
+        // Syncs only when the shape or a transform up its chain changed since the last refresh.
+        internal bool Refresh()
+        {
+            if (!shapeChanged && !transform.ChangedSince(syncedAt) && !(this is TerrainCollider)) return false;
+            syncedAt = Transform.clock;
+            shapeChanged = false;
+            Sync();
+            return true;
+        }
+
+        // The grid cells (x0, z0, x1, z1) it is listed in, (1, 0, 0, 0) in the wide list, null in none.
+        [NonSerialized] internal (int, int, int, int)? cells;
 
         // Recomputes the world-space shape and AABB from the transform.
         internal abstract void Sync();
@@ -372,8 +388,13 @@ namespace UnityEngine
         static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         static readonly List<Collider> changed = new List<Collider>();
         static readonly List<TerrainCollider> terrains = new List<TerrainCollider>();   // as of the last full sync
-        static readonly List<BoxCollider> staticBoxes = new List<BoxCollider>();        // boxes without a rigidbody
-        static bool allDirty = true;
+        // Colliders by the 16-unit x,z cells their bounds touch (wide ones apart), so queries test only those near.
+        const float Cell = 16f;
+        static readonly Dictionary<(int, int), List<Collider>> grid = new Dictionary<(int, int), List<Collider>>();
+        static readonly List<Collider> wide = new List<Collider>(), near = new List<Collider>();
+        static Vector3 gridMin, gridMax;
+        static bool allDirty = true, bodiesChanged = true;
+        static readonly Dictionary<Transform, Rigidbody> byTransform = new Dictionary<Transform, Rigidbody>(ReferenceEqualityComparer.Instance);
         static Dictionary<long, (Collider a, Collider b)> pairs = new Dictionary<long, (Collider, Collider)>();
         static Dictionary<long, (Collider a, Collider b)> nextPairs = new Dictionary<long, (Collider, Collider)>();
 
@@ -405,15 +426,19 @@ namespace UnityEngine
             bodies.Clear();
             changed.Clear();
             terrains.Clear();
-            staticBoxes.Clear();
+            grid.Clear();
+            wide.Clear();
+            gridMin = Vector3.one * float.PositiveInfinity;
+            gridMax = Vector3.one * float.NegativeInfinity;
             pairs.Clear();
             nextPairs.Clear();
-            allDirty = true;
+            allDirty = bodiesChanged = true;
+            byTransform.Clear();
             gravity = new Vector3(0f, -9.81f, 0f);
         }
 
         internal static void Register(Collider c) { colliders.Add(c); changed.Add(c); }
-        internal static void Register(Rigidbody rb) { bodies.Add(rb); allDirty = true; }
+        internal static void Register(Rigidbody rb) { bodies.Add(rb); allDirty = bodiesChanged = true; }
         internal static void MarkChanged(Collider c) { if (!allDirty) changed.Add(c); }
 
         // Unity reads moved transforms into the physics scene at each simulation step; this re-reads them now.
@@ -426,32 +451,86 @@ namespace UnityEngine
                 allDirty = false;
                 changed.Clear();
                 terrains.Clear();
-                staticBoxes.Clear();
-                colliders.RemoveAll(c => c.destroyed);
-                bodies.RemoveAll(b => b.destroyed);
-                var byTransform = new Dictionary<Transform, Rigidbody>(ReferenceEqualityComparer.Instance);
+                colliders.RemoveAll(c => c.destroyed && Unplace(c));
+                // Bodies are looked up again for all colliders only when bodies came or went, else for moved ones.
+                bool rebind = bodies.RemoveAll(b => b.destroyed) > 0 || bodiesChanged;
+                bodiesChanged = false;
+                if (rebind) byTransform.Clear();
                 foreach (var rb in bodies)
                 {
                     rb.colliders.Clear();
-                    if (rb.gameObject != null) byTransform[rb.transform] = rb;
+                    if (rebind && rb.gameObject != null) byTransform[rb.transform] = rb;
                 }
                 foreach (var c in colliders)
                 {
                     if (c.gameObject == null) continue;
-                    c.Sync();
-                    c.body = null;
-                    for (var t = c.transform; !ReferenceEquals(t, null); t = t.parent)
-                        if (byTransform.TryGetValue(t, out var rb)) { c.body = rb; rb.colliders.Add(c); break; }
+                    bool moved = c.Refresh();
+                    if (moved) Place(c);
+                    if (moved || rebind)
+                    {
+                        c.body = null;
+                        for (var t = c.transform; !ReferenceEquals(t, null); t = t.parent)
+                            if (byTransform.TryGetValue(t, out var rb)) { c.body = rb; break; }
+                    }
+                    if (c.body != null) c.body.colliders.Add(c);
                     if (c is TerrainCollider tc) terrains.Add(tc);
-                    else if (c is BoxCollider bc && c.body == null) staticBoxes.Add(bc);
                 }
             }
             else if (changed.Count > 0)
             {
                 foreach (var c in changed)
-                    if (!c.destroyed && c.gameObject != null) { c.Sync(); c.body = c.attachedRigidbody; }
+                    if (!c.destroyed && c.gameObject != null) { c.Sync(); c.body = c.attachedRigidbody; Place(c); }
                 changed.Clear();
             }
+        }
+
+        static int CellOf(float v) => (int)Math.Clamp(MathF.Floor(v / Cell), -1e6f, 1e6f);
+
+        // Lists the collider in the cells of its current bounds, leaving those it no longer touches.
+        static void Place(Collider c)
+        {
+            var cells = !(c.max.x - c.min.x <= Cell * 8 && c.max.z - c.min.z <= Cell * 8) ? (1, 0, 0, 0)
+                : (CellOf(c.min.x), CellOf(c.min.z), CellOf(c.max.x), CellOf(c.max.z));
+            if (cells.Item1 <= cells.Item3)
+            {
+                gridMin = Vector3.Min(gridMin, c.min);
+                gridMax = Vector3.Max(gridMax, c.max);
+            }
+            if (c.cells == cells) return;
+            Unplace(c);
+            c.cells = cells;
+            if (cells.Item1 > cells.Item3) wide.Add(c);
+            for (int x = cells.Item1; x <= cells.Item3; x++)
+                for (int z = cells.Item2; z <= cells.Item4; z++)
+                {
+                    if (!grid.TryGetValue((x, z), out var list)) grid[(x, z)] = list = new List<Collider>();
+                    list.Add(c);
+                }
+        }
+
+        static bool Unplace(Collider c)
+        {
+            if (c.cells is var (x0, z0, x1, z1))
+            {
+                if (x0 > x1) wide.Remove(c);
+                for (int x = x0; x <= x1; x++)
+                    for (int z = z0; z <= z1; z++)
+                        if (grid.TryGetValue((x, z), out var list)) list.Remove(c);
+                c.cells = null;
+            }
+            return true;
+        }
+
+        // Colliders listed in the cells of the x,z rectangle and the wide ones (some twice), or null for a big rectangle.
+        static List<Collider> Near(float minX, float minZ, float maxX, float maxZ)
+        {
+            if (!(maxX - minX <= Cell * 16 && maxZ - minZ <= Cell * 16)) return null;
+            near.Clear();
+            near.AddRange(wide);
+            for (int x = CellOf(minX), x1 = CellOf(maxX); x <= x1; x++)
+                for (int z = CellOf(minZ), z1 = CellOf(maxZ); z <= z1; z++)
+                    if (grid.TryGetValue((x, z), out var list)) near.AddRange(list);
+            return near;
         }
 
         // ---------------- Queries ----------------
@@ -467,7 +546,9 @@ namespace UnityEngine
             float best = maxDistance;
             Collider bestC = null;
             Vector3 bestN = Vector3.zero;
-            foreach (var c in colliders)
+            if (!PMath.RayAabb(origin, d, gridMin, gridMax, best, out float t0, out float t1)) t0 = t1 = 0;
+            Vector3 a = origin + d * t0, b = origin + d * t1;
+            foreach (var c in Near(Math.Min(a.x, b.x), Math.Min(a.z, b.z), Math.Max(a.x, b.x), Math.Max(a.z, b.z)) ?? colliders)
             {
                 if (!PMath.RayAabb(origin, d, c.min, c.max, best, out _, out _)) continue;
                 if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
@@ -495,6 +576,7 @@ namespace UnityEngine
                 if (rb.destroyed || rb.gameObject == null) continue;
                 if (rb.isKinematic || !rb.gameObject.activeInHierarchy) { rb.ClearForces(); continue; }
                 Integrate(rb, dt);
+                foreach (var c in rb.colliders) Place(c);
             }
             UpdateTriggers();
         }
@@ -527,9 +609,9 @@ namespace UnityEngine
                 if (top > bottom)
                 {
                     var o = new Vector3(center.x, top, center.z);
-                    foreach (var c in staticBoxes)
+                    foreach (var c in Near(center.x, center.z, center.x, center.z))
                     {
-                        if (c.isTrigger) continue;
+                        if (!(c is BoxCollider) || c.body != null || c.isTrigger) continue;
                         if (center.x < c.min.x || center.x > c.max.x || center.z < c.min.z || center.z > c.max.z) continue;
                         if (c.max.y < bottom || c.min.y > top || !c.Live) continue;
                         if (c.Cast(o, Vector3.down, top - bottom, out float ht, out var n) && n.y > 0.5f && top - ht > ground)
@@ -569,25 +651,27 @@ namespace UnityEngine
 
         static void UpdateTriggers()
         {
-            var live = new List<Collider>();
             var withBody = new List<Collider>();
             var triggers = new List<Collider>();
             foreach (var c in colliders)
             {
-                if (!c.HasVolume || !c.Live) continue;
-                live.Add(c);
+                if (!c.HasVolume) continue;
                 if (c.body != null && c.body.destroyed) c.body = null;
-                if (c.body != null) withBody.Add(c);
-                if (c.isTrigger) triggers.Add(c);
+                if ((c.body != null || c.isTrigger) && c.Live)
+                {
+                    if (c.body != null) withBody.Add(c);
+                    if (c.isTrigger) triggers.Add(c);
+                }
             }
             nextPairs.Clear();
             foreach (var tr in triggers)
             {
-                foreach (var c in tr.body != null ? live : withBody)
+                foreach (var c in Near(tr.min.x, tr.min.z, tr.max.x, tr.max.z) ?? (tr.body != null ? colliders : withBody))
                 {
                     if (ReferenceEquals(c, tr) || (tr.body != null && ReferenceEquals(c.body, tr.body))) continue;
                     if (c.min.x > tr.max.x || c.max.x < tr.min.x || c.min.y > tr.max.y || c.max.y < tr.min.y ||
                         c.min.z > tr.max.z || c.max.z < tr.min.z) continue;
+                    if (!c.HasVolume || !c.Live || (tr.body == null && c.body == null)) continue;
                     long key = tr.id < c.id ? ((long)tr.id << 32) | (uint)c.id : ((long)c.id << 32) | (uint)tr.id;
                     if (nextPairs.ContainsKey(key) || !PMath.Overlap(tr, c)) continue;
                     nextPairs[key] = tr.id < c.id ? (tr, c) : (c, tr);

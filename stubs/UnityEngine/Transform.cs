@@ -12,9 +12,20 @@ namespace UnityEngine
     {
         internal Transform _parent;
         internal readonly List<Transform> children = new List<Transform>();
-        internal Vector3 _localPosition;
-        internal Quaternion _localRotation = Quaternion.identity;
-        internal Vector3 _localScale = Vector3.one;
+        Vector3 lp;
+        Quaternion lr = Quaternion.identity;
+        Vector3 ls = Vector3.one;
+        // Every change of a local pose or parent gets a stamp from one clock, so physics re-reads only moved shapes.
+        internal static long clock;
+        internal long stamp;
+        internal Vector3 _localPosition { get => lp; set { lp = value; stamp = ++clock; } }
+        internal Quaternion _localRotation { get => lr; set { lr = value; stamp = ++clock; } }
+        internal Vector3 _localScale { get => ls; set { ls = value; stamp = ++clock; } }
+        internal bool ChangedSince(long time)
+        {
+            for (var t = this; !ReferenceEquals(t, null); t = t._parent) if (t.stamp > time) return true;
+            return false;
+        }
 
         internal Transform() { }
 
@@ -35,6 +46,7 @@ namespace UnityEngine
             bool was = go.activeInHierarchy;
             if (_parent != null) _parent.children.Remove(this); else Engine.RemoveRoot(this);
             _parent = p;
+            stamp = ++clock;
             if (p != null) p.children.Add(this); else Engine.AddRoot(this);
             if (worldPositionStays)
             {

@@ -54,9 +54,9 @@ namespace Fennolix.Environment.FishData
 			Debug.Log("Increase population");
 			// Generates 5 fish for the current world size and adds them to the save.
 			var fishes = FishPlaceGenerator.Generate(WorldSaveRepository.GetSize(), 5);
-			// This parent is not attached to the current world holder, and the new fish are not
-			// subscribed to HandleCatched.
+			// The new fish are not subscribed to HandleCatched.
 			var fishesGO = new GameObject("Fishes");
+			fishesGO.transform.parent = _currentWorldHolder;
 			foreach (Fish fish in fishes)
 			{
 				FishView fishView = null;
