@@ -177,8 +177,6 @@ namespace Host
                     return this.Frames(Number(1));
                 case "show":
                     return Show();
-                case "tree":
-                    return string.Join("\n", Objects(true).Where(o => o.name.Contains(Rest(1))).Select(o => (o.activeInHierarchy ? "+ " : o.activeSelf ? "~ " : "- ") + Path(o))) + "\n";
                 case "quit":
                     Application.Quit();
                     return string.Empty;
@@ -188,8 +186,6 @@ namespace Host
 
             return this.Frames(0.04f);
         }
-
-        private static string Path(GameObject o) => o.transform.parent == null ? o.name : Path(o.transform.parent.gameObject) + "/" + o.name;
 
         private string Frames(float seconds)
         {
