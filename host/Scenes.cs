@@ -292,13 +292,13 @@ namespace Host
                     Wiring.Set(d, "_imageRectTransform", Wiring.Get<Image>(d, "_image").rectTransform);
                 });
             Wiring.Get<RectTransform>(worldCanvas.GetComponentInChildren<GameOverPanelView>(true), "_darkEffectBackground").gameObject.AddComponent<Image>().color = Color.black;
-            SetUpMenu(menuCanvas, settings, worlds);
+            SetUpMenu(menuCanvas, worldCanvas, settings, worlds);
             var worldLoading = Wiring.Get<Text>(ui, "_loadingText");
             Wiring.Set(worldLoading.gameObject.AddComponent<LocalizationView>(), "_localizationPair", new LocalizationView.LocalizationPair { Text = worldLoading, Key = "#LOADING" });
         }
 
         /// <summary>The settings sliders' ranges, and the menu's labels shown through LocalizationViews.</summary>
-        private static void SetUpMenu(Canvas menuCanvas, SettingsScreenView settings, WorldsScreenView worlds)
+        private static void SetUpMenu(Canvas menuCanvas, Canvas worldCanvas, SettingsScreenView settings, WorldsScreenView worlds)
         {
             foreach (var (field, min, max, whole) in new[] { ("_detailDistanceSlider", 10f, 250f, true), ("_cameraDistanceSlider", 100f, 1000f, true), ("_qualitySlider", 0.3f, 2f, false) })
             {
@@ -318,10 +318,15 @@ namespace Host
                 ["CloseButton"] = "#CLOSE", ["ConfirmButton"] = "#YES", ["CancelButton"] = "#CANCEL", ["EnableTutorialToggle"] = "#TUTORIAL",
                 ["DetailDistanceSlider"] = "#DETAIL_DISTANCE", ["CameraDistanceSlider"] = "#CAMERA_DISTANCE", ["QualitySlider"] = "#QUALITY",
                 ["ShadowsToggle"] = "#SHADOWS", ["SoundsToggle"] = "#SOUNDS", ["RemoveButton"] = "#REMOVE",
+                ["UseButton"] = "#USE", ["DropButton"] = "#DROP", ["BuildToggleButton"] = "#BUILD", ["SetConstructionButton"] = "#PLACE",
+                ["ExitButton"] = "#EXIT", ["ReliveButton"] = "#RELIVE", ["PopupView"] = "#GAME_OVER", ["ResourcesTab"] = "#RESOURCES",
+                ["ImplementsTab"] = "#IMPLEMENTS", ["BuildingsTab"] = "#CONSTRUCTIONS", ["SmelterTab"] = "#SMELTER", ["CauldronTab"] = "#CAULDRON",
+                ["CampfireTab"] = "#CAMPFIRE", ["AnvilTab"] = "#ANVIL", ["WorkshopTab"] = "#WORKSHOP", ["InventoryTabButton"] = "#INVENTORY",
+                ["CraftTabButton"] = "#CRAFT",
             };
             var items = new Component[] { Wiring.Get<CharacterListItemView>(menuCanvas.GetComponentInChildren<CharactersScreenView>(true), "_characterListItemPrefab"),
                 Wiring.Get<WorldListItemView>(worlds, "_worldListItemPrefab") };
-            foreach (var owner in items.Append(menuCanvas).SelectMany(c => c.GetComponentsInChildren<Transform>(true)).Where(t => labels.ContainsKey(t.name)).ToList())
+            foreach (var owner in items.Append(menuCanvas).Append(worldCanvas).SelectMany(c => c.GetComponentsInChildren<Transform>(true)).Where(t => labels.ContainsKey(t.name)).ToList())
             {
                 Localize(Wiring.Make<Text>("Label", owner, true), labels[owner.name]);
             }

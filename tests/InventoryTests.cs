@@ -109,7 +109,7 @@ namespace Tests
             Assert.Contains("RecipeListItem: Stone 4/2", screen);
             screen = session.Run("click CraftButton", "click CraftButton", "show");
             Assert.Contains("RecipeListItem: Stone 0/2", screen);
-            Assert.DoesNotContain("Craft]", screen);
+            Assert.DoesNotContain("[CraftButton", screen);
             var axes = InventorySaveRepository.GetAll().Where(c => c.ItemId == 5).ToList();
             Assert.Equal(2, axes.Count);
             Assert.NotEqual(axes[0].UniqueCode, axes[1].UniqueCode);
