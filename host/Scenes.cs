@@ -141,7 +141,8 @@ namespace Host
             build.camera = camera.transform;
             Wiring.Set(build, "_currentWorldHolder", holder);
             var underwater = w.Share(camera.gameObject.AddComponent<UnderwaterCameraView>());
-            Wiring.Set(underwater, "_ocean", ocean.transform);
+            // The view hides the water surface while the camera is under it; the ocean's collider stays for the generators.
+            Wiring.Set(underwater, "_ocean", Wiring.Make<MeshRenderer>("Surface", ocean.transform).transform);
             var hands = w.Share(Wiring.Make<HandView>("Hands", camera.transform));
             Prefabs.RegisterHandClips(hands.gameObject.AddComponent<Animator>());
             var area = Wiring.Make<PlayableAreaView>("PlayableArea", player.transform);
@@ -211,6 +212,10 @@ namespace Host
             {
                 w.WireAll(root);
             }
+
+            // The game makes the build preview when building starts; the scene holds none.
+            Object.DestroyImmediate(build.currentPreview.gameObject);
+            build.currentPreview = null;
 
             // Views that the tutorial lifts above its dark background are the ones the other views hold.
             var tooltip = inventory.GetComponentInChildren<InventoryTooltipView>(true);

@@ -107,12 +107,14 @@ namespace Host
             throw new ArgumentException("no active object named " + name);
         }
 
-        /// <summary>The nearest active world object with that name or tag.</summary>
+        /// <summary>The nearest active world object with that name or tag (a part without a collider, such as a bush's Berries, stands for its parent).</summary>
         private static GameObject FindWorld(string name)
         {
-            var player = Find<PlayerView>().transform.position;
-            return Objects().Where(o => !(o.transform is RectTransform) && (o.name == name || o.name == name + "(Clone)" || o.tag == name)
-                    && o.GetComponent<Collider>() is Collider c && c.enabled)
+            var me = Find<PlayerView>().gameObject;
+            var player = me.transform.position;
+            bool Solid(Transform t) => t != null && t.gameObject != me && t.GetComponent<Collider>() is Collider c && c.enabled;
+            return Objects().Where(o => !(o.transform is RectTransform) && (o.name == name || o.name == name + "(Clone)" || o.tag == name))
+                .Select(o => Solid(o.transform) ? o : Solid(o.transform.parent) ? o.transform.parent.gameObject : null).Where(o => o != null)
                 .OrderBy(o => Vector3.Distance(o.transform.position, player)).FirstOrDefault()
                 ?? throw new ArgumentException("no world object named " + name);
         }
@@ -381,6 +383,13 @@ namespace Host
             if (day != null && day.enabled)
             {
                 s.Append($" | time of day {day.currentTimeOfDay.ToString("0.00", Invariant)}");
+            }
+
+            var preview = Find<Fennolix.BuildSystem.PlayerBuildView>()?.currentPreview;
+            if (preview != null && preview.gameObject.activeInHierarchy)
+            {
+                var q = preview.transform.position;
+                s.Append($" | preview ({q.x.ToString("0.0", Invariant)}, {q.y.ToString("0.0", Invariant)}, {q.z.ToString("0.0", Invariant)}) {(preview.IsBuildable ? "green" : "red")}");
             }
 
             return s.AppendLine().ToString();

@@ -80,14 +80,14 @@ namespace Tests
             Assert.Contains("OxygenbarView 93%", screen);
             Assert.Contains("WaterSplash", AudioSource.Played);
             Assert.NotNull(GameObject.Find("UnderwaterEffect"));
-            Assert.Null(GameObject.Find("Ocean"));
+            Assert.Null(GameObject.Find("Surface"));
             Assert.InRange(Player.transform.position.y, Scenes.OceanLevel - 3.5f, Scenes.OceanLevel - 2.5f);
 
             Player.transform.position = UnderSea(-1);
             screen = session.Run("wait 0.1", "show");
             Assert.DoesNotContain("OxygenbarView", screen);
             Assert.Null(GameObject.Find("UnderwaterEffect"));
-            Assert.NotNull(GameObject.Find("Ocean"));
+            Assert.NotNull(GameObject.Find("Surface"));
             Assert.Equal(2, AudioSource.Played.Count(s => s == "WaterSplash"));
         }
 

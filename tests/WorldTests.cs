@@ -139,6 +139,10 @@ namespace Tests
             Session.Find<PlayerView>().LandPosition(world.Size);
             Assert.True(Terrain.activeTerrain.SampleHeight(Player.position) > Scenes.OceanLevel);
             Assert.Equal(Player.position, world.StartPoint);
+
+            var camps = Enumerable.Range(0, 40).Select(i => CampGenerator.Generate(world.Size)).ToList();
+            Assert.Contains(camps, c => c.Anvil?.DeviceType == Fennolix.Environment.CampData.CampDevice.CampDeviceType.Anvil);
+            Assert.DoesNotContain(camps, c => c.Cauldron != null && c.Cauldron.DeviceType != Fennolix.Environment.CampData.CampDevice.CampDeviceType.Cauldron);
         }
 
         [Fact]

@@ -117,9 +117,7 @@ namespace Fennolix.Tools
                     landedValue = ObjectLander.LandObject(camp.Position, chance * camp.Density);
                     if (landedValue == null || landedValue.Position.y < 60)
                         continue;
-                    // Writes to Cauldron with the Anvil type, so an anvil replaces any cauldron
-                    // from this pass.
-                    camp.Cauldron = new CampDevice()
+                    camp.Anvil = new CampDevice()
                         {DeviceType = CampDevice.CampDeviceType.Anvil, Position = landedValue.Position};
                 }
             }

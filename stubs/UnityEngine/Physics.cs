@@ -381,7 +381,7 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
         public const int AllLayers = -1;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-        // Height a body may step up onto a box top in one step, and the friction while it rests on ground.
+        // Height a body may step up onto a box top in one step, and the friction while it rests on ground or presses on a collider.
         const float StepHeight = 0.3f, GroundFriction = 0.6f;
 
         static readonly List<Collider> colliders = new List<Collider>();
@@ -578,7 +578,75 @@ namespace UnityEngine
                 Integrate(rb, dt);
                 foreach (var c in rb.colliders) Place(c);
             }
+            foreach (var rb in bodies)
+                if (!rb.destroyed && rb.gameObject != null && !rb.isKinematic && rb.gameObject.activeInHierarchy) Collide(rb, dt);
             UpdateTriggers();
+        }
+
+        // Contacts: pushes a moving body's solid colliders sideways (x/z) out of the solid colliders near them, sharing the
+        // push with another moving body by mass (see Shift); tops it stands or steps on are left to Integrate. Kinematic
+        // bodies and static colliders push but are not pushed.
+        static void Collide(Rigidbody rb, float dt)
+        {
+            if (!SolidBounds(rb, out _, out float bottom)) return;
+            foreach (var a in rb.colliders)
+            {
+                if (a.isTrigger || !a.HasVolume || !a.Live) continue;
+                foreach (var b in Near(a.min.x, a.min.z, a.max.x, a.max.z) ?? colliders)
+                {
+                    if (b.isTrigger || !b.HasVolume || ReferenceEquals(b.body, rb)) continue;
+                    if (b.min.x > a.max.x || b.max.x < a.min.x || b.min.z > a.max.z || b.max.z < a.min.z) continue;
+                    if (b.min.y >= a.max.y || b.max.y <= bottom + StepHeight || !b.Live || !Contact(a, b, out var n, out float depth)) continue;
+                    var other = b.body != null && !b.body.destroyed && !b.body.isKinematic ? b.body : null;
+                    float share = other == null ? 1f : other.mass / (rb.mass + other.mass);
+                    Shift(rb, n * (depth * share), n, dt);
+                    if (other != null) Shift(other, n * (depth * (share - 1f)), -n, dt);
+                }
+            }
+        }
+
+        // Moves the body by its share of a push along n and takes away its velocity into the contact; friction (up to the
+        // push times GroundFriction) holds back its sliding along the contact, in this step's move and in the velocity.
+        static void Shift(Rigidbody rb, Vector3 by, Vector3 n, float dt)
+        {
+            var v = rb.velocity;
+            float into = Math.Min(Vector3.Dot(v, n), 0f);
+            v -= n * into;
+            float slide = MathF.Sqrt(v.x * v.x + v.z * v.z), hold = slide > 0 ? Math.Min(slide * dt, GroundFriction * by.magnitude) / slide : 0f;
+            rb.transform.position += by - Flat(v) * hold;
+            foreach (var c in rb.colliders) { c.Sync(); Place(c); }
+            float f = slide > 0 ? Math.Max(slide + GroundFriction * into, 0f) / slide : 0f;
+            rb.velocity = new Vector3(v.x * f, v.y, v.z * f);
+        }
+
+        static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
+
+        // Nearest point to p (y = 0) of the collider's x/z footprint core: a sphere's or capsule's segment, a box's outline
+        // (its bounds when tilted).
+        static Vector3 Core(Collider c, Vector3 p)
+        {
+            if (PMath.AsSegment(c, out var a, out var b, out _)) return PMath.ClosestOnSegment(Flat(a), Flat(b), p);
+            var box = (BoxCollider)c;
+            if ((box.wr * Vector3.up).y < 0.999f) return new Vector3(Math.Clamp(p.x, c.min.x, c.max.x), 0, Math.Clamp(p.z, c.min.z, c.max.z));
+            var l = Quaternion.Inverse(box.wr) * (p - Flat(box.wc));
+            return Flat(box.wc) + box.wr * new Vector3(Math.Clamp(l.x, -box.wh.x, box.wh.x), 0, Math.Clamp(l.z, -box.wh.z, box.wh.z));
+        }
+
+        // Direction (x/z) and depth to push a out of b, found by alternating nearest points between the footprint cores;
+        // when the cores overlap, along the shallower axis of the bounds.
+        static bool Contact(Collider a, Collider b, out Vector3 n, out float depth)
+        {
+            PMath.AsSegment(a, out _, out _, out float ra);
+            PMath.AsSegment(b, out _, out _, out float rb);
+            Vector3 p = Core(a, Flat(b.min + b.max) * 0.5f), q = Core(b, p);
+            for (int i = 0; i < 3; i++) { p = Core(a, q); q = Core(b, p); }
+            float d = (p - q).magnitude;
+            if (d > 1e-4f) { n = (p - q) / d; depth = ra + rb - d; return depth > 0; }
+            float ox = Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x), oz = Math.Min(a.max.z, b.max.z) - Math.Max(a.min.z, b.min.z);
+            var ab = a.min + a.max - b.min - b.max;
+            n = ox < oz ? new Vector3(ab.x < 0 ? -1 : 1, 0, 0) : new Vector3(0, 0, ab.z < 0 ? -1 : 1);
+            depth = Math.Min(ox, oz);
+            return depth > 0;
         }
 
         static void Integrate(Rigidbody rb, float dt)
@@ -817,7 +885,7 @@ namespace UnityEngine
         }
 
         // Spheres and capsules as a segment with a radius.
-        static bool AsSegment(Collider c, out Vector3 a, out Vector3 b, out float r)
+        internal static bool AsSegment(Collider c, out Vector3 a, out Vector3 b, out float r)
         {
             switch (c)
             {
