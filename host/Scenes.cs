@@ -254,8 +254,8 @@ namespace Host
             }
 
             // Popups slide between points that stand beside them, not inside them.
-            foreach (var popup in menuCanvas.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c is CharacterPopupView || c is WorldPopupView)
-                         .Concat(worldCanvas.GetComponentsInChildren<GameOverPopupView>(true)))
+            var menuPopups = menuCanvas.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c is CharacterPopupView || c is WorldPopupView).ToList();
+            foreach (var popup in menuPopups.Concat(worldCanvas.GetComponentsInChildren<GameOverPopupView>(true)))
             {
                 var y = 0f;
                 foreach (var point in new[] { "_topPopupPoint", "_middlePopupPoint", "_bottomPopupPoint" })
@@ -267,16 +267,15 @@ namespace Host
                 }
             }
 
-            foreach (var popup in menuCanvas.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c is CharacterPopupView || c is WorldPopupView))
+            foreach (var popup in menuPopups)
             {
-                var create = Wiring.Get<GameObject>(popup, popup is WorldPopupView ? "_createWorldPanel" : "_createCharacterPanel").transform;
+                var isWorld = popup is WorldPopupView;
+                var create = Wiring.Get<GameObject>(popup, isWorld ? "_createWorldPanel" : "_createCharacterPanel").transform;
                 var confirm = Wiring.Get<GameObject>(popup, "_confirmPanel").transform;
-                foreach (var field in new[] { "_nameInputField", "_okayButton", "_closeButton", "_percentCompletedText", "_enableTutorialToggle" })
+                var createFields = new[] { "_nameInputField", "_okayButton", "_closeButton" };
+                foreach (var field in isWorld ? createFields.Append("_percentCompletedText").Append("_enableTutorialToggle") : createFields)
                 {
-                    if (popup is WorldPopupView || !field.StartsWith("_p") && !field.StartsWith("_e"))
-                    {
-                        Wiring.Get<Component>(popup, field).transform.SetParent(create, false);
-                    }
+                    Wiring.Get<Component>(popup, field).transform.SetParent(create, false);
                 }
 
                 foreach (var field in new[] { "_confirmText", "_confirmButton", "_cancelButton" })

@@ -263,13 +263,7 @@ namespace Host
             Engine.Step();
         }
 
-        private static Vector3 Center(GameObject target)
-        {
-            var collider = target.GetComponent<Collider>();
-            return collider is BoxCollider box ? target.transform.TransformPoint(box.center)
-                : collider is CapsuleCollider capsule ? target.transform.TransformPoint(capsule.center)
-                : collider is SphereCollider sphere ? target.transform.TransformPoint(sphere.center) : target.transform.position;
-        }
+        private static Vector3 Center(GameObject target) => target.GetComponent<Collider>().bounds.center;
 
         private void Tap(GameObject target)
         {

@@ -407,8 +407,6 @@ namespace UnityEngine
             {
                 allDirty = true;    // transforms moved during the frame: shapes are re-read by the next query
                 Animator.UpdateAll(dt);
-                AudioSource.Tick();
-                ParticleSystem.Tick(dt);
             };
             Engine.Resetting += Reset;
             Engine.Resetting += Animator.Reset;
