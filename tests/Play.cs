@@ -25,15 +25,6 @@ namespace Tests
             UnityEngine.Application.persistentDataPath = Data;
             typeof(SavingManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
-            // A new process starts with no handlers on the game's static events (the last session's controllers stay subscribed).
-            foreach (var type in typeof(SavingManager).Assembly.GetTypes())
-            {
-                foreach (var e in type.GetEvents(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
-                {
-                    type.GetField(e.Name, BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, null);
-                }
-            }
-
             return new Session(Data, language, seed);
         }
 
