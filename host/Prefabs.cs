@@ -469,8 +469,6 @@ namespace Host
                         else if (type == DeviceModel.DeviceType.Vehicle)
                         {
                             var body = go.AddComponent<Rigidbody>();
-                            body.isKinematic = true;
-                            body.useGravity = false;
                             var hoverboard = go.AddComponent<HoverboardView>();
                             Set(hoverboard, "_rigidbody", body);
                             Set(hoverboard, "_sitPoint", Make("SitPoint", go.transform).transform.With(t => t.localPosition = new Vector3(0, 1f, 0)));

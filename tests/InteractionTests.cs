@@ -206,13 +206,14 @@ namespace Tests
                 Object.Destroy(device);
             }
 
-            Place(55, -6);
+            var board = Place(55, -6).transform;
             session.Run("goto Hoverboard", "tap Hoverboard");
             Assert.Null(Session.Find<Joystick>());
             var start = Me.position;
             session.Run("press ForwardButton", "wait 1", "release ForwardButton", "press LeftButton", "wait 1", "release LeftButton");
             Assert.InRange(Vector3.Distance(start, Me.position), 25, 35);
             Assert.True(Me.position.y >= 61);
+            Assert.InRange(board.position.y - Terrain.activeTerrain.SampleHeight(board.position), 0, 0.5f);
             session.Run("click ExitButton");
             Assert.NotNull(Session.Find<Joystick>());
             Assert.Null(Me.parent);
