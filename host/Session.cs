@@ -20,9 +20,13 @@ namespace Host
         public const string Version = "1.0.3";
         private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
 
+        // How many of the stand-ins' recorded sounds and particle plays the last `show` printed.
+        private static int soundsShown, particlesShown;
+
         public Session(string dataDirectory, string language = "en", int seed = 1)
         {
             Engine.Reset();
+            soundsShown = particlesShown = 0;
             System.IO.Directory.CreateDirectory(dataDirectory);
             Application.persistentDataPath = dataDirectory;
             Application.systemLanguage = language == "ru" ? SystemLanguage.Russian : language == "es" ? SystemLanguage.Spanish : SystemLanguage.English;
@@ -365,6 +369,7 @@ namespace Host
             }
 
             s.AppendLine("Panels: " + string.Join(", ", panels));
+            s.Append(Played("Sounds", AudioSource.Played, ref soundsShown)).Append(Played("Particles", ParticleSystem.Played, ref particlesShown));
             var player = Find<PlayerView>();
             var day = Find<DayNight>();
             s.Append($"Scene {SceneManager.GetActiveScene().name}");
@@ -386,7 +391,21 @@ namespace Host
                 s.Append($" | preview ({q.x.ToString("0.0", Invariant)}, {q.y.ToString("0.0", Invariant)}, {q.z.ToString("0.0", Invariant)}) {(preview.IsBuildable ? "green" : "red")}");
             }
 
+            if (GameObject.Find("UnderwaterEffect") != null)
+            {
+                s.Append(" | underwater");
+            }
+
+            s.Append($" | ads shown {GoogleMobileAds.Api.InterstitialAd.ShowCount}");
             return s.AppendLine().ToString();
+        }
+
+        /// <summary>A line with the names played since the last show (the list may have been cleared since), none when there are none.</summary>
+        private static string Played(string title, List<string> played, ref int shown)
+        {
+            var names = played.Skip(shown > played.Count ? 0 : shown).ToList();
+            shown = played.Count;
+            return names.Count == 0 ? string.Empty : $"{title}: {string.Join(", ", names)}{Environment.NewLine}";
         }
     }
 }
