@@ -32,7 +32,7 @@ namespace Tests
         public void InventoryShowsSlotsAndUsesEquipsAndDropsItems()
         {
             var session = Play.InWorld();
-            Give(0, 0, 23, 23, 31);
+            Give(0, 0, 23, 23, 31, 31);
             PlayerSaveRepository.SetHealthPoints(98);
             PlayerSaveRepository.SetHungryPoints(50);
             var screen = session.Run("click InventoryButton", "show");
@@ -57,7 +57,11 @@ namespace Tests
             Assert.Contains("[BuildToggleButton", screen);
             var hand = Session.Find<HandView>().transform;
             Assert.Contains(Session.Objects(), o => o.name == "Hammer(Clone)" && o.transform.IsChildOf(hand));
-            screen = session.Run("click EquipButton", "show");
+            screen = session.Run("click InventorySlot/Button#4", "click DropButton", "show");
+            Assert.Contains("[InventorySlot/Button#3: Hammer 60/60 equipped]", screen);
+            Assert.Contains("[BuildToggleButton", screen);
+            Assert.DoesNotContain("[DropButton", screen);
+            screen = session.Run("click InventorySlot/Button#3", "click EquipButton", "show");
             Assert.Contains("[InventorySlot/Button#3: Hammer 60/60 selected]", screen);
             Assert.DoesNotContain("BuildToggleButton", screen);
             Assert.Null(EquipmentSaveRepository.GetEquippedItemId(Hand.RightHand));

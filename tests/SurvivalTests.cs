@@ -159,6 +159,8 @@ namespace Tests
                 Assert.Equal((oxygen, health), (PlayerSaveRepository.GetOxygen(), PlayerSaveRepository.GetHealthPoints()));
             }
 
+            Assert.Contains("HealthbarView 98%", session.Run("show"));
+
             Player.transform.position = UnderSea(-1);
             session.Run("wait 0.1");
             Assert.Equal(PlayerModel.MaxOxygen, PlayerSaveRepository.GetOxygen());

@@ -68,7 +68,8 @@ namespace Tests
             var texts = Texts("en");
             var tasks = Assets.TutorialTasks;
             var firstFree = tasks.FindIndex(t => t.TaskType == TaskType.CollectFungusAndBerries);
-            var resumed = false;
+            // Left mid-step and resumed: while the health bar is lifted, and at the first free step.
+            var leaveAt = new HashSet<int> { tasks.FindIndex(t => t.TaskType == TaskType.HealthHungryInfo), firstFree };
             for (var i = 0; i < tasks.Count; i++)
             {
                 var task = tasks[i];
@@ -80,10 +81,9 @@ namespace Tests
                     Assert.Contains("HungerbarView 100%", screen);
                 }
 
-                if (i == firstFree && !resumed)
+                if (leaveAt.Remove(i))
                 {
                     session.Run("click ExitToHomeButton", "wait 1", "click Isle/ItemButton", "wait 2");
-                    resumed = true;
                     i--;
                     continue;
                 }
@@ -97,10 +97,24 @@ namespace Tests
                 Act(session, task.TaskType);
             }
 
-            Assert.DoesNotContain("Tutorial", session.Run("wait 1", "show"));
+            var ended = session.Run("wait 1", "show");
+            Assert.DoesNotContain("Tutorial", ended);
+            Assert.Contains("HealthbarView", ended);
             Assert.False(QuestsSaveRepository.IsTutorial());
             Assert.Equal(5, EquipmentSaveRepository.GetEquippedItemId(Fennolix.SavingSystem.EquipmentCell.EquipmentCellType.RightHand)?.ItemId);
             Assert.DoesNotContain("Tutorial", session.Run("click ExitToHomeButton", "wait 1", "click Isle/ItemButton", "wait 2", "show"));
+
+            // A second tutorial world in the same run (a new character's) starts over and passes the cookie step.
+            session.Run("click ExitToHomeButton", "wait 1", "click BackButton", "click CreateCharacterButton", "type NameInputField Ann", "click OkayButton", "wait 1",
+                "click Ann/ItemButton", "wait 1", "click CreateWorldButton", "type NameInputField Isle2", "click OkayButton", "wait 4", "click Isle2/ItemButton", "wait 2");
+            var cookie = tasks.FindIndex(t => t.TaskType == TaskType.TouchCookie);
+            for (var i = 0; i <= cookie; i++)
+            {
+                session.Run("wait 0.5");
+                Act(session, tasks[i].TaskType);
+            }
+
+            Assert.Equal(tasks[cookie + 1].TaskId, QuestsSaveRepository.GetTutorialTaskId());
         }
 
         private static (List<string> Sounds, List<string> Effects) Hear(Session session, params string[] lines)

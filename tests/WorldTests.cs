@@ -180,20 +180,23 @@ namespace Tests
             var session = Play.InWorld();
             var world = WorldSaveRepository.GetCurrentWorld();
             world.Wells.ForEach(w => w.Drink(100));
-            var forests = Count<TreeView>() + Count<BushView>() + Count<FungusView>() + Count<PigView>() + Count<DuckView>();
-            var fishes = Count<FishView>();
-            var camps = Session.Objects().Count(o => o.name == "Camp");
+            int Forests() => Count<TreeView>() + Count<BushView>() + Count<FungusView>() + Count<PigView>() + Count<DuckView>();
+            int Camps() => Session.Objects().Count(o => o.name == "Camp");
+            var (forests, fishes, camps) = (Forests(), Count<FishView>(), Camps());
             Session.Find<DayNight>().currentTimeOfDay = 0.99f;
             session.Run("wait 0.5");
             Assert.All(world.Wells, w => Assert.Equal(100, w.WaterLevel));
-            Assert.True(Count<TreeView>() + Count<BushView>() + Count<FungusView>() + Count<PigView>() + Count<DuckView>() > forests);
+            Assert.True(Forests() > forests);
             Assert.Equal(fishes + 5, Count<FishView>());
-            Assert.Equal(camps + 1, Session.Objects().Count(o => o.name == "Camp"));
+            Assert.Equal(camps + 1, Camps());
+            var grown = (Forests(), Camps());
             Assert.Equal(2, world.Day);
 
             session.Run("key Escape", "wait 0.5");
-            var menu = Play.Start(fresh: false).Run("click PlayButton", "click Bob/ItemButton", "wait 0.5", "show");
-            Assert.Contains("DayNumberText: 2", menu);
+            var restarted = Play.Start(fresh: false);
+            Assert.Contains("DayNumberText: 2", restarted.Run("click PlayButton", "click Bob/ItemButton", "wait 0.5", "show"));
+            restarted.Run("click Isle/ItemButton", "wait 2");
+            Assert.Equal(grown, (Forests(), Camps()));
         }
 
         [Fact]

@@ -156,6 +156,7 @@ namespace Fennolix.Core
                     PlayerSaveRepository.SubstractHealthPoints(1);
 
                 _view.UpdatePlayerOxygenbar();
+                _view.UpdatePlayerBars();
             }
             else
             {

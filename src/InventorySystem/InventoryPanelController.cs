@@ -151,9 +151,8 @@ namespace Fennolix.InventorySystem
                 _model.CurrentUniqueCode);
 
             var equipItem = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
-            // Compared by item id only, so dropping any copy of the equipped item's type unequips
-            // the hand.
-            if (equipItem != null && equipItem.ItemId == invCell.ItemId)
+            // Only the dropped copy itself unequips the hand, not a spare of the same type.
+            if (equipItem != null && equipItem.ItemId == invCell.ItemId && equipItem.UniqueCode == invCell.UniqueCode)
             {
                 EquipmentSaveRepository.Unequip(_model.CurrentItem.Id, _model.CurrentUniqueCode);
                 _view.SendEquippedEvent(new InventoryTooltipModel.EquipEventArgs
@@ -162,7 +161,7 @@ namespace Fennolix.InventorySystem
                 });
             }
             
-            if (InventorySaveRepository.GetCountOfItem(_model.CurrentItem.Id) == 0)
+            if (InventorySaveRepository.Get(_model.CurrentItem.Id, _model.CurrentUniqueCode) == null)
             {
                 _model.CurrentItem = null;
                 _view.HideTooltip();

@@ -32,6 +32,7 @@ namespace Fennolix.TutorialSystem
         public void LoadTask(int id)
         {
             CurrentTask = _tasks.FirstOrDefault(x => x.TaskId == id);
+            IsCompleted = IsAdditionalActionCompleted = IsTaskConditionsPanelShowing = false;
         }
 
         public void NextTask()

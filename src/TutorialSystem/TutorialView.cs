@@ -195,13 +195,20 @@ namespace Fennolix.TutorialSystem
         }
 
         /// <summary>
-        /// Only the goal and conditions panels are hidden. Any lifted element, the finger and the
-        /// arrow are left as they are.
+        /// The goal and conditions panels are hidden and a lifted element (the last one moved into
+        /// _highlightContainer) is put back. The finger and the arrow are left as they are.
         /// </summary>
         public void ResetTutorial()
         {
             HideGoalPanel();
             SetTaskConditionsPanelShowing(false);
+            if (_currentParent != null)
+            {
+                var lifted = _highlightContainer.GetChild(_highlightContainer.childCount - 1);
+                lifted.parent = _currentParent;
+                lifted.SetSiblingIndex(_currentSiblingIndex);
+                _currentParent = null;
+            }
         }
 
         public void LoadTask(int taskId)

@@ -100,6 +100,7 @@ namespace Fennolix.Environment.CampData
             {
                 var camp = CampGenerator.Generate(WorldSaveRepository.GetSize());
                 Load(camp);
+                WorldSaveRepository.GetCurrentWorld().Camps.Add(camp);
                 Debug.Log("INSTANTIATE: CAMP");
             }
         }

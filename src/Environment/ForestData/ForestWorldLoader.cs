@@ -170,6 +170,7 @@ namespace Fennolix.Environment.ForestData
 							break;
 					}
 					
+					forestView.Forest.Trees.Add(tree);
 					// Regrown trees, animals and bushes are not given CurrentWorldHolder, unlike
 					// loaded ones.
 					treeView.Tree = tree;
@@ -202,6 +203,7 @@ namespace Fennolix.Environment.ForestData
 							break;
 					}
 
+					forestView.Forest.Animals.Add(animalInWorld);
 					animalView.Forest = forestView.Forest;
 					animalView.CreatureInWorld = animalInWorld;
 					animalView.transform.position = animalInWorld.Position;
@@ -220,6 +222,7 @@ namespace Fennolix.Environment.ForestData
 	
 					BushView bushView = null;
 					bushView = Instantiate(_bush_v4, forestView.transform);
+					forestView.Forest.Bushes.Add(bush);
 					bushView.Bush = bush;
 					bushView.Forest = forestView.Forest;
 					bushView.transform.position = bush.Position;
@@ -243,6 +246,7 @@ namespace Fennolix.Environment.ForestData
 					}
 					fungusView.transform.position = fungus.Position;
 					fungusView.Rigidbody.isKinematic = fungus.IsJoint;
+					forestView.Forest.Funguses.Add(fungus);
 					fungusView.Fungus = fungus;
 					fungusView.Forest = forestView.Forest;
 					Debug.Log("INSTANTIATE: " + fungusView.name);
