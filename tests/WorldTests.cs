@@ -191,6 +191,12 @@ namespace Tests
             Assert.Equal(camps + 1, Camps());
             var grown = (Forests(), Camps());
             Assert.Equal(2, world.Day);
+            Assert.DoesNotContain(Session.Objects(true).Where(o => o.transform.root.name == "World"), o => o.GetComponent<TreeView>() is { CurrentWorldHolder: null }
+                || o.GetComponent<BushView>() is { CurrentWorldHolder: null } || o.GetComponent<PigView>() is { CurrentWorldHolder: null } || o.GetComponent<DuckView>() is { CurrentWorldHolder: null });
+            var caught = world.Fishes[^1];
+            Object.Destroy(Session.Objects().First(o => o.GetComponent<FishView>()?.Fish == caught));
+            session.Run("wait 0.1");
+            Assert.DoesNotContain(caught, world.Fishes);
 
             session.Run("key Escape", "wait 0.5");
             var restarted = Play.Start(fresh: false);

@@ -54,7 +54,6 @@ namespace Fennolix.Environment.FishData
 			Debug.Log("Increase population");
 			// Generates 5 fish for the current world size and adds them to the save.
 			var fishes = FishPlaceGenerator.Generate(WorldSaveRepository.GetSize(), 5);
-			// The new fish are not subscribed to HandleCatched.
 			var fishesGO = new GameObject("Fishes");
 			fishesGO.transform.parent = _currentWorldHolder;
 			foreach (Fish fish in fishes)
@@ -76,6 +75,7 @@ namespace Fennolix.Environment.FishData
 				fishView.Fish = fish;
 				WorldSaveRepository.GetCurrentWorld().Fishes.Add(fish);
 				fishMovementView.Disable();
+				fishView.OnCatched += HandleCatched;
 				Debug.Log("INSTANTIATE: " + fishView.name);
 			}
 		}

@@ -171,8 +171,7 @@ namespace Fennolix.Environment.ForestData
 					}
 					
 					forestView.Forest.Trees.Add(tree);
-					// Regrown trees, animals and bushes are not given CurrentWorldHolder, unlike
-					// loaded ones.
+					treeView.CurrentWorldHolder = _currentWorldHolder;
 					treeView.Tree = tree;
 					treeView.Forest = forestView.Forest;
 					treeView.transform.position = tree.Position;
@@ -205,6 +204,7 @@ namespace Fennolix.Environment.ForestData
 
 					forestView.Forest.Animals.Add(animalInWorld);
 					animalView.Forest = forestView.Forest;
+					animalView.CurrentWorldHolder = _currentWorldHolder;
 					animalView.CreatureInWorld = animalInWorld;
 					animalView.transform.position = animalInWorld.Position;
 					animalView.GetComponent<AnimalMovementView>().Disable();
@@ -225,6 +225,7 @@ namespace Fennolix.Environment.ForestData
 					forestView.Forest.Bushes.Add(bush);
 					bushView.Bush = bush;
 					bushView.Forest = forestView.Forest;
+					bushView.CurrentWorldHolder = _currentWorldHolder;
 					bushView.transform.position = bush.Position;
 					bushView.Berries.SetActive(bush.HasBerries);
 					Debug.Log("INSTANTIATE: " + bushView.name);
