@@ -83,9 +83,25 @@ namespace Tests
 
                 if (leaveAt.Remove(i))
                 {
-                    session.Run("click ExitToHomeButton", "wait 1", "click Isle/ItemButton", "wait 2");
+                    // At the free step the world is opened again at once, while the goal panel's hide is pending.
+                    session.Run("click ExitToHomeButton", i == firstFree ? "wait 0.1" : "wait 1", "click Isle/ItemButton", "wait 2");
                     i--;
                     continue;
+                }
+
+                if (i == firstFree)
+                {
+                    Assert.True(Session.Find<GoalPanelView>() != null);
+                    session.Run("wait 1.5", "click InventoryButton", "click InventoryButton", "wait 1");
+                    Assert.True(Session.Find<TaskConditionsPanelView>() != null);
+                }
+
+                // The second craft step comes within 4 s of the first; its tooltip stays its full time.
+                if (i == tasks.FindLastIndex(t => t.TaskType == TaskType.PressCraftButton))
+                {
+                    var tooltip = Session.Find<TutorialTooltipView>();
+                    session.Run("wait 3");
+                    Assert.Equal(Wiring.Get<Vector3>(tooltip, "_initPos").y, Wiring.Get<RectTransform>(tooltip, "_tooltipRectTransform").localPosition.y);
                 }
 
                 if (Wrong.TryGetValue(task.TaskType, out var wrong))

@@ -15,6 +15,7 @@ namespace Fennolix.TutorialSystem
             
             // The panel starts at 0.1 scale and grows to full size over 0.5 s. Hide reverses this
             // and deactivates the panel only once the shrink has finished.
+            LeanTween.cancel(gameObject);
             transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
             gameObject.SetActive(true);
             LeanTween.scale(gameObject, Vector3.one, 0.5f);

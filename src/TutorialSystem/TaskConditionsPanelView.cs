@@ -28,6 +28,7 @@ namespace Fennolix.TutorialSystem
         /// </summary>
         public void Show()
         {
+            LeanTween.cancel(gameObject);
             transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
             gameObject.SetActive(true);
             LeanTween.scale(gameObject, Vector3.one, 0.5f);

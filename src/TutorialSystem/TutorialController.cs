@@ -207,8 +207,7 @@ namespace Fennolix.TutorialSystem
 
         private void HandleHealthHungryShowed()
         {
-            // There is no IsCompleted or null check here, unlike most other handlers.
-            if (_model.CurrentTask.TaskType == TutorialModel.TaskType.HealthHungryInfo)
+            if (_model.CurrentTask != null && _model.CurrentTask.TaskType == TutorialModel.TaskType.HealthHungryInfo)
             {
                 CompleteTask();
             }
@@ -241,7 +240,7 @@ namespace Fennolix.TutorialSystem
         {
             // This runs every frame while the rotation threshold is exceeded, but only completes
             // the task while Rotation is current.
-            if (_model.CurrentTask.TaskType != TutorialModel.TaskType.Rotation)
+            if (_model.CurrentTask == null || _model.CurrentTask.TaskType != TutorialModel.TaskType.Rotation)
             {
                 return;
             }
@@ -258,7 +257,7 @@ namespace Fennolix.TutorialSystem
         {
             // Guarded the same way as HandleRotation, because the movement event also repeats
             // every frame.
-            if (_model.CurrentTask.TaskType != TutorialModel.TaskType.Movement)
+            if (_model.CurrentTask == null || _model.CurrentTask.TaskType != TutorialModel.TaskType.Movement)
             {
                 return;
             }

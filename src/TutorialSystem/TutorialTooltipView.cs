@@ -51,7 +51,7 @@ namespace Fennolix.TutorialSystem
             LeanTween.moveLocalY(_tooltipRectTransform.gameObject, _initPos.y, HideTime).setOnComplete(() =>
             {
                 // The tooltip stays visible for 4 s after sliding in, then slides out again.
-                LeanTween.delayedCall(4, () =>
+                LeanTween.delayedCall(_tooltipRectTransform.gameObject, 4, () =>
                 {
                     LeanTween.moveLocalY(_tooltipRectTransform.gameObject, _initPos.y - HideDistance, HideTime);
                 });

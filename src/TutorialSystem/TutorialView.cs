@@ -521,7 +521,7 @@ namespace Fennolix.TutorialSystem
                         _currentParent = _equipButton.parent;
                         _currentSiblingIndex = _equipButton.GetSiblingIndex();
                         _equipButton.parent = _highlightContainer;
-                        _touchFinger.position = _useButton.position;
+                        _touchFinger.position = _equipButton.position;
                         _touchFingerAnimator.Play("touch_finger_press");
                     });
                     break;

@@ -17,6 +17,9 @@ public static class LeanTween
     public static LTDescr delayedCall(float delayTime, Action callback) =>
         Add(new LTDescr(null, delayTime, null).setOnComplete(callback));
 
+    public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action callback) =>
+        Add(new LTDescr(gameObject, delayTime, null).setOnComplete(callback));
+
     public static LTDescr move(GameObject gameObject, Vector3 to, float time) => Add(new LTDescr(gameObject, time, () =>
     {
         var from = gameObject.transform.position;
