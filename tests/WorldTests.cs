@@ -164,6 +164,13 @@ namespace Tests
             Assert.True(Player.position.y > ground + 1f);
             session.Run("wait 1.5");
             Assert.InRange(Player.position.y, ground - 1f, ground + 0.2f);
+            // Off a ledge without a jump: Jump does nothing while falling.
+            Player.position += Vector3.up * 6;
+            session.Run("wait 0.1");
+            var falling = Player.position.y;
+            session.Run("hold Jump 0.2");
+            Assert.True(Player.position.y < falling);
+            session.Run("wait 1.5");
 
             session.Run("drag 100 0", "wait 0.5");
             Assert.InRange(Player.eulerAngles.y, 20f, 45f);
@@ -172,6 +179,20 @@ namespace Tests
             session.Run("drag 0 1000", "drag 0 1000", "wait 0.5");
             Assert.Equal(300f, Player.eulerAngles.x, 1f);
             Assert.Equal(Player.rotation, Camera.main.transform.rotation);
+
+            // A second finger drags the look area while the first holds the stick, then the first lifts.
+            var rotator = Session.Find<CameraMoveRotator>();
+            var (yaw, look) = (Player.eulerAngles.y, new Vector2(Screen.width * 0.75f, Screen.height * 0.5f));
+            Touch Finger(int id, Vector2 at) => new Touch { fingerId = id, position = at, phase = TouchPhase.Moved };
+            UnityEngine.EventSystems.PointerEventData Pointer(Vector2 at) => new(UnityEngine.EventSystems.EventSystem.current) { pointerId = 1, position = at };
+            Input.SetTouches(new[] { Finger(0, Vector2.one * 100), Finger(1, look) });
+            rotator.OnBeginDrag(Pointer(look));
+            Input.SetTouches(new[] { Finger(1, look + Vector2.right * 50) });
+            rotator.OnDrag(Pointer(look + Vector2.right * 50));
+            rotator.OnEndDrag(Pointer(look + Vector2.right * 50));
+            Input.SetTouches(new Touch[0]);
+            session.Run("wait 0.5");
+            Assert.InRange(Mathf.DeltaAngle(yaw, Player.eulerAngles.y), 5f, 20.5f);
         }
 
         [Fact]

@@ -12,10 +12,9 @@ namespace Fennolix.Environment.Animals
 
         public void ShowDrop()
         {
-            // Integer Range excludes the maximum, so the last Drop entry never shows.
-            var count = Random.Range(_minDropCount, Drop.Count);
-            // The clamped result is discarded, so count stays unclamped.
-            Mathf.Clamp(count, 1, 5);
+            // Integer Range excludes the maximum, so Drop.Count + 1 lets the last Drop entry show.
+            var count = Random.Range(_minDropCount, Drop.Count + 1);
+            count = Mathf.Clamp(count, 1, 5);
             for (int i = 0; i < count; i++)
             {
                 Drop[i].gameObject.SetActive(true);

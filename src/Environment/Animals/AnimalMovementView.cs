@@ -405,10 +405,7 @@ namespace Fennolix.Environment.Animals
             RaycastHit hit;
             Ray ray = new Ray(transform.position, -transform.up);
             
-            if (Physics.Raycast(ray, out hit, distanceToGround))
-            {
-                isGrounded = true;
-            }
+            isGrounded = Physics.Raycast(ray, out hit, distanceToGround);
         }
     }
 }

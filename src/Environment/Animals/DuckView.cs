@@ -55,7 +55,7 @@ namespace Fennolix.Environment.Animals
                     animalContentView.ShowDrop();
                 
                     Destroy(gameObject);
-                });
+                }).AddTo(this);
 
                 base.Death();
             }

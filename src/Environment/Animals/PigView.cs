@@ -54,7 +54,7 @@ namespace Fennolix.Environment.Animals
                     animalContentView.ShowDrop();
                 
                     Destroy(gameObject);
-                });
+                }).AddTo(this);
 
                 base.Death();
             }

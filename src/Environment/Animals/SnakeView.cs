@@ -58,7 +58,7 @@ namespace Fennolix.Environment.Animals
 
                     var repository = WorldSaveRepository.GetCurrentWorld();
                     repository.CreatureInWorldHolder.CreaturesInWorld.Remove(CreatureInWorld);
-                });
+                }).AddTo(this);
 
                 base.Death();
             }

@@ -54,7 +54,7 @@ namespace Fennolix.Environment.ForestData
 					treeContentView.ShowDrop(Random.Range(1, 100), _minCount, _maxCount);
 					Forest.Bushes.Remove(Bush);
 					Destroy(gameObject);
-				});
+				}).AddTo(this);
 			}
 		}
 	}

@@ -55,7 +55,7 @@ namespace Fennolix.Environment.ForestData
                           // collection.
                           this.Forest.Trees.Remove(this.Tree);
                           Destroy(this.gameObject);
-                      });
+                      }).AddTo(this);
             }
         }
     }

@@ -15,8 +15,8 @@ namespace Fennolix.Environment.Monsters
         /// </summary>
         public void ShowDrop()
         {
-            // The int overload excludes Drop.Count as the upper bound.
-            var countView = Random.Range(this._minDropCount, this.Drop.Count);
+            // The int overload excludes its upper bound, so Drop.Count + 1 lets the whole list drop.
+            var countView = Random.Range(this._minDropCount, this.Drop.Count + 1);
             countView = Mathf.Min(Mathf.Clamp(countView, 1, 5), this.Drop.Count);
 
             for (var i = 0; i < countView; i++)

@@ -23,12 +23,13 @@ namespace Fennolix.Environment.Monsters
         }
 
         /// <summary>
-        /// The _isDead flag guards against a double death, but nothing shown here ever sets it.
+        /// The _isDead flag guards against a double death during the fall.
         /// </summary>
         public override void Death()
         {
             if (!this._isDead)
             {
+                this._isDead = true;
                 this._animalMovementView.MakeDead();
                 this._animalMovementView.enabled = false;
 
@@ -49,7 +50,7 @@ namespace Fennolix.Environment.Monsters
                           content.transform.rotation = this.transform.rotation;
                           content.ShowDrop();
                           Destroy(this.gameObject);
-                      });
+                      }).AddTo(this);
 
                 base.Death();
             }

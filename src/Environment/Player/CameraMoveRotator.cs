@@ -35,9 +35,7 @@ namespace Fennolix.Environment.Player
         {
             if (this._isRotating)
             {
-                // The pointer id is used as an index into Input.touches, so this reads the correct
-                // touch only when the two agree.
-                this._mouseOffset = Input.touches[this._touchId].position - (Vector2)this._mouseReference;
+                this._mouseOffset = eventData.position - (Vector2)this._mouseReference;
 
                 this._rotation.y = -this._mouseOffset.x * this._sensitivity;
                 this._rotation.x = -this._mouseOffset.y * this._sensitivity;
@@ -60,7 +58,7 @@ namespace Fennolix.Environment.Player
 
                 // Resetting the reference makes each drag event apply only the movement since the
                 // last one.
-                this._mouseReference = Input.touches[this._touchId].position;
+                this._mouseReference = eventData.position;
             }
         }
 
@@ -70,7 +68,7 @@ namespace Fennolix.Environment.Player
         {
             this._isRotating = true;
             this._touchId = eventData.pointerId;
-            this._mouseReference = Input.touches[this._touchId].position;
+            this._mouseReference = eventData.position;
         }
 
         public void OnEndDrag(PointerEventData eventData)

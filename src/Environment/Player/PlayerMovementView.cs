@@ -141,17 +141,14 @@ namespace Fennolix.Environment.Player
         }
 
         /// <summary>
-        /// A ray 1.2 units down sets grounded; only a jump clears it.
+        /// A ray 1.2 units down sets grounded, and clears it when nothing is below.
         /// </summary>
         private void checkGrounded()
         {
             var distance = 1.2f;
             var hit = new RaycastHit();
             var ray = new Ray(this.transform.position, -this.transform.up);
-            if (Physics.Raycast(ray, out hit, distance))
-            {
-                this.isGrounded = true;
-            }
+            this.isGrounded = Physics.Raycast(ray, out hit, distance);
         }
     }
 }

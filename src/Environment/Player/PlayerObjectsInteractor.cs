@@ -45,6 +45,7 @@ namespace Fennolix.Environment.Player
         {
             var hit = new RaycastHit();
             var ray = this.camera.ScreenPointToRay(pos);
+            this._touchedObject = null;
             if (Physics.Raycast(ray, out hit))
             {
                 this._touchedObject = hit.collider.gameObject;
@@ -60,8 +61,7 @@ namespace Fennolix.Environment.Player
                                               && Vector3.Distance(this._touchedObject.transform.position, this.transform.position) <= InteractableDistance)
             {
                 this.OnItemTouched?.Invoke(this, new ObjectInteractItemEventArgs { Tag = hit.collider.tag, ObjectView = hit.collider.gameObject, Point = hit.point });
-                // Cleared only on success, so a missed release leaves the earlier press object in
-                // place.
+                // Cleared on success; a missed release leaves it until the next press replaces it.
                 this._touchedObject = null;
             }
         }

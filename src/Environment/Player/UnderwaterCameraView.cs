@@ -50,6 +50,8 @@ namespace Fennolix.Environment.Player
                 else
                 {
                     SetNormalColor();
+                    // The next dive counts its first second afresh.
+                    _currentTime = 0;
                     // Leaving the water sends one non-decreasing event so listeners can stop
                     // draining oxygen.
                     OnOxygenChanged?.Invoke(this, new OxygenEventArgs

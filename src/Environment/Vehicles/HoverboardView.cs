@@ -35,6 +35,9 @@ namespace Fennolix.Environment.Vehicles
             // Must mirror the subscriptions in Sit, otherwise input keeps steering after exit.
             player.OnHorizontalVehicleValueChanged -= HandleHorizontalVehicleValueChanged;
             player.OnVerticalVehicleValueChanged -= HandleVerticalVehicleValueChanged;
+            // A button still held at exit never reports its release here, so the next ride starts still.
+            _horizontalValue = 0;
+            _verticalValue = 0;
             
             _isDriven = false;
         }
