@@ -59,6 +59,13 @@ namespace Tests
             var screen = session.Run("show");
             Assert.Contains("HealthbarView 100%", screen);
             Assert.Contains("HungerbarView 100%", screen);
+
+            // A loaded fish that rose above the sea swims home, then wanders again instead of circling its home.
+            session.Run("goto GoldenFish");
+            var fish = Session.Objects().Select(o => o.GetComponent<FishView>()).Where(f => f != null).OrderBy(f => Vector3.Distance(f.transform.position, Player.position)).First();
+            var home = fish.Fish.Position;
+            fish.transform.position = new Vector3(home.x, 59, home.z);
+            Assert.True(Enumerable.Range(0, 20).Max(i => { session.Run("wait 0.5"); return Vector3.Distance(fish.transform.position, home); }) > 5);
         }
 
         [Fact]
@@ -143,6 +150,20 @@ namespace Tests
             var camps = Enumerable.Range(0, 40).Select(i => CampGenerator.Generate(world.Size)).ToList();
             Assert.Contains(camps, c => c.Anvil?.DeviceType == Fennolix.Environment.CampData.CampDevice.CampDeviceType.Anvil);
             Assert.DoesNotContain(camps, c => c.Cauldron != null && c.Cauldron.DeviceType != Fennolix.Environment.CampData.CampDevice.CampDeviceType.Cauldron);
+
+            // Past the sea's edge a ray can hit nothing right after a sea hit; every generator still returns.
+            var generators = new (string name, System.Func<int, object> generate)[]
+            {
+                ("camp", CampGenerator.Generate), ("item", ItemInWorldGenerator.Generate), ("well", WellGenerator.Generate),
+                ("forest", ForestGenerator.Generate), ("creature", CreaturesGenerator.Generate),
+            };
+            var returned = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            System.Threading.Tasks.Task.Run(() => generators.ToList().ForEach(g =>
+            {
+                Enumerable.Range(0, 20).ToList().ForEach(i => g.generate(world.Size * 3));
+                returned.Enqueue(g.name);
+            })).Wait(System.TimeSpan.FromSeconds(20));
+            Assert.Equal(generators.Select(g => g.name), returned);
         }
 
         [Fact]

@@ -31,6 +31,7 @@ namespace Fennolix.Tools
 
             do
             {
+                x = false;
                 if (Physics.Raycast(position, down, out hit))
                 {
                     if (hit.collider.tag == "Ocean")

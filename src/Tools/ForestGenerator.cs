@@ -31,6 +31,7 @@ namespace Fennolix.Tools
 
             do
             {
+                x = false;
                 if (Physics.Raycast(position, down, out hit))
                 {
                     if (hit.collider.tag == "Ocean")
@@ -145,7 +146,7 @@ namespace Fennolix.Tools
 
             var treeVisualTypes = System.Enum.GetValues(typeof(Tree.TreeVisualType));
             var treeVisualType =
-                (Tree.TreeVisualType) treeVisualTypes.GetValue(Random.Range(0, treeVisualTypes.Length - 1));
+                (Tree.TreeVisualType) treeVisualTypes.GetValue(Random.Range(0, treeVisualTypes.Length));
             var tree = new Tree()
             {
                 HP = hp,

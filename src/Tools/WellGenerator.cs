@@ -22,8 +22,8 @@ namespace Fennolix.Tools
             bool isOcean = false;
             do
             {
-                // When the ray hits nothing, isOcean keeps its last value. Then the loop either
-                // returns a well with no position set or repeats the same origin.
+                // When the ray hits nothing, the loop ends and the well has no position set.
+                isOcean = false;
                 if (Physics.Raycast(origin, direction, out RaycastHit hit))
                 {
                     // Ocean hits are rejected by tag and the point is drawn again, so this loop

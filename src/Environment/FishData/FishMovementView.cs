@@ -202,6 +202,7 @@ namespace Fennolix.Environment.FishData
 				isMovementBusy = false;
 				isRotatingBusy = false;
 				transform.rotation = _initRot;
+				isMoveHome = false;
 			}
 		}
 	}

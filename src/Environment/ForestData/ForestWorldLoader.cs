@@ -179,14 +179,13 @@ namespace Fennolix.Environment.ForestData
 					Debug.Log("INSTANTIATE: " + treeView.name);
 				}
 				
-				// 5 of 99 rolls add an animal; a null result ends the whole loop, not just this
-				// round.
+				// 5 of 99 rolls add an animal; a null result skips the rest of this round.
 				if( Random.Range(1, 100) <= 5)
 				{
 					var animalInWorld = ForestGenerator.AddAnimal(forestView.Forest, forestView.Forest.Size);
 					if (animalInWorld == null)
 					{
-						break;
+						continue;
 					}
 
 					CreatureView animalView = null; 
@@ -211,13 +210,13 @@ namespace Fennolix.Environment.ForestData
 					Debug.Log("INSTANTIATE: " + animalView.name);
 				}
 				
-				// 20 of 99 rolls add a bush; a null bush ends the remaining rounds.
+				// 20 of 99 rolls add a bush; a null bush skips the rest of this round.
 				if( Random.Range(1, 100) <= 20)
 				{
 					var bush = ForestGenerator.AddBush(forestView.Forest, forestView.Forest.Size);
 					if (bush == null)
 					{
-						break;
+						continue;
 					}
 	
 					BushView bushView = null;
@@ -236,7 +235,7 @@ namespace Fennolix.Environment.ForestData
 					var fungus = ForestGenerator.AddFungus(forestView.Forest, forestView.Forest.Size);
 					if (fungus == null)
 					{
-						break;
+						continue;
 					}
 					FungusView fungusView = null; 
 					switch (fungus.Type)
