@@ -148,9 +148,13 @@ namespace Tests
             Assert.True(build.currentPreview.transform.position.y > spot.y);
             session.Run("hold F 0.3");
             Assert.Equal(spot, build.currentPreview.transform.position);
+            session.Run("hold E 0.3");
+            var turned = build.currentPreview.transform.rotation.eulerAngles;
+            Assert.NotEqual(0f, turned.y);
 
             screen = session.Run("click SetConstructionButton", "wait 0.2", "show");
             Assert.Contains("[CurrentConstructionSlotView/Button#1: Wooden foundation x1]", screen);
+            Assert.Equal(turned, Records.Single().Rotation);
             var hammer = InventorySaveRepository.GetAll().Single(c => c.ItemId == 31);
             Assert.Equal(57, hammer.Durability);
             Assert.Equal(40, Records.Single().ConstructionId);
@@ -163,6 +167,7 @@ namespace Tests
             screen = session.Run("click NextConstructionButton", "drag 0 100", "wait 0.2", "key Alpha7", "show");
             Assert.Contains("[CurrentConstructionSlotView/Button#1: Campfire x1]", screen);
             Assert.Equal(47, build.currentObject.ItemId);
+            Assert.Equal(build.currentObject.preview.name + "(Clone)", build.currentPreview.name);
             screen = session.Run("click PreviousConstructionButton", "click NextConstructionButton", "click SetConstructionButton", "wait 0.2", "show");
             Assert.Equal(50, Records[1].ConstructionId);
             Assert.Equal(0, InventorySaveRepository.GetCountOfItem(31));

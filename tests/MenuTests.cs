@@ -128,6 +128,7 @@ namespace Tests
             screen = session.Run("click CloseButton", "wait 1", "click Isle/RemoveButton", "wait 1", "click ConfirmButton", "wait 1", "show");
             Assert.DoesNotContain("Isle", screen);
             Assert.Empty(SavingManager.Instance.SaveData.WorldsInfo);
+            Assert.False(File.Exists(Path.Combine(Play.Data, "Worlds", "Isle.wld")));
         }
 
         [Fact]

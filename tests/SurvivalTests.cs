@@ -76,7 +76,9 @@ namespace Tests
             var session = Play.InWorld();
             AudioSource.Played.Clear();
             Player.transform.position = UnderSea(3);
-            var screen = session.Run("wait 2.1", "show");
+            var screen = session.Run("wait 1.1", "show");
+            Assert.Contains("OxygenbarView 97%", screen);
+            screen = session.Run("wait 1", "show");
             Assert.Contains("OxygenbarView 93%", screen);
             Assert.Contains("WaterSplash", AudioSource.Played);
             Assert.NotNull(GameObject.Find("UnderwaterEffect"));
@@ -131,6 +133,34 @@ namespace Tests
             var dropped = Session.Objects().Select(o => o.GetComponent<ItemObjectView>())
                 .Where(i => i != null && Vector3.Distance(i.transform.position, deathPoint) < 2f).Select(i => i.ItemId).OrderBy(id => id);
             Assert.Equal(new[] { 3, 3, 5 }, dropped);
+
+            // Dying while building closes build mode with the hammer, so nothing can be placed.
+            InventorySaveRepository.AddItem(Assets.GetItem(31));
+            InventorySaveRepository.AddItem(Assets.GetItem(40));
+            core.UpdateInventory();
+            screen = session.Run("click InventoryButton", "click InventorySlot/Button#1", "click EquipButton", "click InventoryButton",
+                "click BuildToggleButton", "drag 0 -200", "wait 0.2", "show");
+            Assert.Contains("[SetConstructionButton", screen);
+            Die(session);
+            screen = session.Run("show");
+            Assert.DoesNotContain("SetConstructionButton", screen);
+            Assert.DoesNotContain("BuildToggleButton", screen);
+            session.Run("click ReliveButton", "wait 0.6");
+
+            // Dying with the inventory open (time runs on in the tutorial): a tool equipped from the
+            // open tooltip is dropped with the rest, and no tooltip is left on a dropped item.
+            QuestsSaveRepository.EnableTutorial();
+            InventorySaveRepository.AddItem(Assets.GetItem(5));
+            InventorySaveRepository.AddItem(Assets.GetItem(23));
+            core.UpdateInventory();
+            session.Run("click InventoryButton", "click InventorySlot/Button#1");
+            Die(session);
+            session.Run("click EquipButton", "click InventorySlot/Button#2", "click ReliveButton", "wait 0.6");
+            screen = session.Run("show");
+            Assert.Empty(InventorySaveRepository.GetAll());
+            Assert.Null(EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand));
+            Assert.DoesNotContain("[UseButton", screen);
+            QuestsSaveRepository.DisableTutorial();
         }
 
         [Fact]

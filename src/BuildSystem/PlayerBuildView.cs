@@ -26,12 +26,13 @@ namespace Fennolix.BuildSystem
         private float heightY;
 
         /// <summary>
-        /// Rotation offset adjusted by Q and E; it starts at 100, not zero.
+        /// Rotation about the vertical axis adjusted by Q and E; it starts at zero.
         /// </summary>
-        private float rotZ = 100f;
+        private float rotZ = 0f;
 
         private void Update()
         {
+            var previousObject = currentObject;
             // Keys 1 to 7 index the list directly, so the asset must hold at least seven entries
             // or these presses throw.
             if (Input.GetKeyDown(KeyCode.Alpha1)) currentObject = _buildsScriptableObject.BuildObjects[0];
@@ -41,6 +42,8 @@ namespace Fennolix.BuildSystem
             else if(Input.GetKeyDown(KeyCode.Alpha5)) currentObject = _buildsScriptableObject.BuildObjects[4];
             else if(Input.GetKeyDown(KeyCode.Alpha6)) currentObject = _buildsScriptableObject.BuildObjects[5];
             else if(Input.GetKeyDown(KeyCode.Alpha7)) currentObject = _buildsScriptableObject.BuildObjects[6];
+            // A new pick while building swaps the preview too, so it matches what is placed.
+            if (isBuilding && currentObject != previousObject) ChangeCurrentBuilding();
 
             if (isBuilding)
             {                         
@@ -69,6 +72,7 @@ namespace Fennolix.BuildSystem
             Debug.Log("HideBuildingMode()");
             // Height and rotation are reset so the next build session starts from zero.
             heightY = 0;
+            rotZ = 0;
             currentRot = new Vector3(0,0,0);
             isBuilding = false;
             if (currentPreview != null) Destroy(currentPreview.gameObject);
@@ -117,6 +121,7 @@ namespace Fennolix.BuildSystem
             currentPos += Vector3.one * offset;
 
             currentPreview.transform.position = currentPos;
+            currentPreview.transform.rotation = Quaternion.Euler(0, rotZ, 0);
 
             // A hit on a matching snap point overrides the grid position with that point's exact
             // position.

@@ -112,6 +112,8 @@ namespace Fennolix.BuildSystem
             {
                 _cachedConstructionId = _playerConstructionItems[_currentSlotIndex].Id;
             }
+            // The index follows the kept choice, so next and previous step from the item shown.
+            _currentSlotIndex = _playerConstructionItems.FindIndex(x => x.Id == _cachedConstructionId.Value);
 
             var itemToSet = _playerConstructionItems.FirstOrDefault(x => x.Id == _cachedConstructionId.Value);
             var playerItemCount = InventorySaveRepository.GetCountOfItem(_cachedConstructionId.Value);

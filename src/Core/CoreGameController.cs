@@ -335,6 +335,8 @@ namespace Fennolix.Core
 
             _view.UnequipImplement();
             EquipmentSaveRepository.Unequip(EquipmentCell.EquipmentCellType.RightHand);
+            DisableBuildMode();
+            _view.IsBuildButtonShowing(false);
             _model.CurrentGameState = CoreGameModel.CoreGameState.GameOver;
             _view.SetPlayerState(PlayerModel.PlayerState.Dead);
 

@@ -22,10 +22,10 @@ namespace Fennolix.CoreUI
         private Vector2 _emptyPosition;
 
         /// <summary>
-        /// Positions are captured in Start, so the bar must be laid out and active before its first
-        /// frame, or SetValue will interpolate between zero vectors.
+        /// Positions are captured in Awake, when the bar is first activated, so they are set before
+        /// the first SetValue.
         /// </summary>
-        public void Start()
+        public void Awake()
         {
             _fullPosition = _progressbarRectTransform.anchoredPosition;
             _emptyPosition = new Vector2(_progressbarRectTransform.anchoredPosition.x - _progressbarRectTransform.sizeDelta.x, _progressbarRectTransform.anchoredPosition.y);

@@ -90,8 +90,12 @@ namespace Fennolix.InventorySystem
             
             // Removed after all spawns so every cell is read before the inventory empties.
             InventorySaveRepository.RemoveAll();
+            _model.CurrentItem = null;
+            _view.HideTooltip();
+            _model.CurrentSelectedCellIndex = null;
 
-            // Dropping everything always reports the hand as unequipped.
+            // Dropping everything empties the hand and reports it as unequipped.
+            EquipmentSaveRepository.Unequip(EquipmentCell.EquipmentCellType.RightHand);
             _view.SendEquippedEvent(new InventoryTooltipModel.EquipEventArgs{EquipState =
                 InventoryTooltipModel.EquipState.Unequip});
             

@@ -50,6 +50,7 @@ namespace Fennolix.InventorySystem {
             _cachedItem = item;
             _cachedUniqueCode = uniqueCode;
             _contentImage.sprite = item.Sprite;
+            _contentImage.color = Color.white;
             _contentImage.gameObject.SetActive(true);
 
             switch (item.Type) {
@@ -92,8 +93,7 @@ namespace Fennolix.InventorySystem {
         }
 
         public void SetEquippedMark() {
-            // The equipped mark is a black tint; nothing here resets it, so a reused slot keeps it
-            // until the grid is rebuilt.
+            // The equipped mark is a black tint; SetItem puts the plain colour back.
             _contentImage.color = Color.black;
         }
 

@@ -162,12 +162,11 @@ namespace Fennolix.SavingSystem
         public void RemoveWorldFile(string worldName)
         {
             var currentWorldInfo = SaveData.WorldsInfo.FirstOrDefault(x => x.Name.ToUpper() == worldName.ToUpper());
-            Debug.Log($"Path: {Application.persistentDataPath + "/" + WorldsPath + "/" + currentWorldInfo.Name.ToLower() + FileExtension}");
+            Debug.Log($"Path: {Application.persistentDataPath + "/" + WorldsPath + "/" + currentWorldInfo.Name + FileExtension}");
 
-            if(!Directory.Exists(Application.persistentDataPath + "/" + WorldsPath + "/" + currentWorldInfo.Name.ToLower() + FileExtension))
-                SaveData.WorldsInfo.Remove(currentWorldInfo);
-            else
-                File.Delete(Application.persistentDataPath + "/" + WorldsPath + "/" + currentWorldInfo.Name.ToLower() + FileExtension);
+            if(File.Exists(Application.persistentDataPath + "/" + WorldsPath + "/" + currentWorldInfo.Name + FileExtension))
+                File.Delete(Application.persistentDataPath + "/" + WorldsPath + "/" + currentWorldInfo.Name + FileExtension);
+            SaveData.WorldsInfo.Remove(currentWorldInfo);
 
             Save();
         }
