@@ -203,6 +203,7 @@ namespace Fennolix.Environment.Player
             // with no move.
             do
             {
+                isOcean = false;
                 if (Physics.Raycast(ray, direction, out hit))
                 {
                     if (hit.collider.tag == "Ocean")
