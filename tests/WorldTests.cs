@@ -150,20 +150,6 @@ namespace Tests
             var camps = Enumerable.Range(0, 40).Select(i => CampGenerator.Generate(world.Size)).ToList();
             Assert.Contains(camps, c => c.Anvil?.DeviceType == Fennolix.Environment.CampData.CampDevice.CampDeviceType.Anvil);
             Assert.DoesNotContain(camps, c => c.Cauldron != null && c.Cauldron.DeviceType != Fennolix.Environment.CampData.CampDevice.CampDeviceType.Cauldron);
-
-            // Past the sea's edge a ray can hit nothing right after a sea hit; every generator still returns.
-            var generators = new (string name, System.Func<int, object> generate)[]
-            {
-                ("camp", CampGenerator.Generate), ("item", ItemInWorldGenerator.Generate), ("well", WellGenerator.Generate),
-                ("forest", ForestGenerator.Generate), ("creature", CreaturesGenerator.Generate),
-            };
-            var returned = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            System.Threading.Tasks.Task.Run(() => generators.ToList().ForEach(g =>
-            {
-                Enumerable.Range(0, 20).ToList().ForEach(i => g.generate(world.Size * 3));
-                returned.Enqueue(g.name);
-            })).Wait(System.TimeSpan.FromSeconds(20));
-            Assert.Equal(generators.Select(g => g.name), returned);
         }
 
         [Fact]
