@@ -115,7 +115,7 @@ namespace Fennolix.BuildSystem
             // The index follows the kept choice, so next and previous step from the item shown.
             _currentSlotIndex = _playerConstructionItems.FindIndex(x => x.Id == _cachedConstructionId.Value);
 
-            var itemToSet = _playerConstructionItems.FirstOrDefault(x => x.Id == _cachedConstructionId.Value);
+            var itemToSet = _playerConstructionItems[_currentSlotIndex];
             var playerItemCount = InventorySaveRepository.GetCountOfItem(_cachedConstructionId.Value);
             
             _currentConstructionSlotView.SetItem(itemToSet, playerItemCount, string.Empty, 0);

@@ -14,8 +14,7 @@ public static class LeanTween
         Engine.Resetting += cancelAll;
     }
 
-    public static LTDescr delayedCall(float delayTime, Action callback) =>
-        Add(new LTDescr(null, delayTime, null).setOnComplete(callback));
+    public static LTDescr delayedCall(float delayTime, Action callback) => delayedCall(null, delayTime, callback);
 
     public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action callback) =>
         Add(new LTDescr(gameObject, delayTime, null).setOnComplete(callback));

@@ -16,7 +16,6 @@ namespace Fennolix.Environment.Player
         private Vector3 _mouseOffset;
         private Vector3 _rotation;
         private bool _isRotating;
-        private int _touchId;
         private float _currentRotationValue;
 
         public Transform Player;
@@ -67,7 +66,6 @@ namespace Fennolix.Environment.Player
         public void OnBeginDrag(PointerEventData eventData)
         {
             this._isRotating = true;
-            this._touchId = eventData.pointerId;
             this._mouseReference = eventData.position;
         }
 
