@@ -387,11 +387,11 @@ namespace Fennolix.Environment.Animals
 
             if (isGrounded)
             {
-                if (Input.GetButtonDown("Sprint"))
+                if (isAggressive || isFear)
                     isRunning = true;
             }
 
-            if (Input.GetButtonUp("Sprint"))
+            if (!isAggressive && !isFear)
                 isRunning = false;
         }
         
