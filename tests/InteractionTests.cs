@@ -139,7 +139,7 @@ namespace Tests
             Cell(30).Durability = 3;
             session.Run("goto ClodRock2", "tap ClodRock2", "wait 0.6");
             Assert.Null(Cell(30));
-            Assert.Null(EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand));
+            Assert.Null(EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand));
             Assert.Empty(Wiring.Get<Transform>(Session.Find<HandView>(), "_implementPoint").Cast<Transform>());
         }
 

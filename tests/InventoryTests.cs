@@ -64,7 +64,7 @@ namespace Tests
             screen = session.Run("click InventorySlot/Button#3", "click EquipButton", "show");
             Assert.Contains("[InventorySlot/Button#3: Hammer 60/60 selected]", screen);
             Assert.DoesNotContain("BuildToggleButton", screen);
-            Assert.Null(EquipmentSaveRepository.GetEquippedItemId(Hand.RightHand));
+            Assert.Null(EquipmentSaveRepository.GetEquippedCell(Hand.RightHand));
 
             screen = session.Run("click InventorySlot/Button#1", "click DropButton", "show");
             Assert.Contains("[InventorySlot/Button#1: Wooden log x1 selected]", screen);
@@ -241,11 +241,11 @@ namespace Tests
             Assert.False(EquipmentSaveRepository.IsEquipped(5, "b"));
             EquipmentSaveRepository.Equip(31, Hand.RightHand, "c");
             Assert.False(EquipmentSaveRepository.IsEquipped(5, "a"));
-            Assert.Equal(31, EquipmentSaveRepository.GetEquippedItemId(Hand.RightHand).ItemId);
+            Assert.Equal(31, EquipmentSaveRepository.GetEquippedCell(Hand.RightHand).ItemId);
             EquipmentSaveRepository.Unequip(31, "a");
             Assert.True(EquipmentSaveRepository.IsEquipped(31, "c"));
             EquipmentSaveRepository.Unequip(31, "c");
-            Assert.Null(EquipmentSaveRepository.GetEquippedItemId(Hand.RightHand));
+            Assert.Null(EquipmentSaveRepository.GetEquippedCell(Hand.RightHand));
             EquipmentSaveRepository.Equip(32, Hand.RightHand, "d");
             EquipmentSaveRepository.Unequip(Hand.RightHand);
             Assert.Empty(SavingManager.Instance.SaveData.CurrentCharacter.Equipment.Cells);

@@ -113,7 +113,7 @@ namespace Tests
             Assert.Contains("GameOverPanel", screen);
             Assert.DoesNotContain("ReliveButton", screen);
             Assert.InRange(dark.color.a, 0.1f, 0.4f);
-            Assert.Null(EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand));
+            Assert.Null(EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand));
             Assert.Equal(0, Wiring.Get<Transform>(Get<HandView>(), "_implementPoint").childCount);
             Assert.Equal(PlayerModel.PlayerState.Dead, Player.CurrentState);
 
@@ -158,7 +158,7 @@ namespace Tests
             session.Run("click EquipButton", "click InventorySlot/Button#2", "click ReliveButton", "wait 0.6");
             screen = session.Run("show");
             Assert.Empty(InventorySaveRepository.GetAll());
-            Assert.Null(EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand));
+            Assert.Null(EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand));
             Assert.DoesNotContain("[UseButton", screen);
             QuestsSaveRepository.DisableTutorial();
         }

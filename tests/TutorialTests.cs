@@ -117,7 +117,7 @@ namespace Tests
             Assert.DoesNotContain("Tutorial", ended);
             Assert.Contains("HealthbarView", ended);
             Assert.False(QuestsSaveRepository.IsTutorial());
-            Assert.Equal(5, EquipmentSaveRepository.GetEquippedItemId(Fennolix.SavingSystem.EquipmentCell.EquipmentCellType.RightHand)?.ItemId);
+            Assert.Equal(5, EquipmentSaveRepository.GetEquippedCell(Fennolix.SavingSystem.EquipmentCell.EquipmentCellType.RightHand)?.ItemId);
             Assert.DoesNotContain("Tutorial", session.Run("click ExitToHomeButton", "wait 1", "click Isle/ItemButton", "wait 2", "show"));
 
             // A second tutorial world in the same run (a new character's) starts over and passes the cookie step.

@@ -121,12 +121,12 @@ namespace Fennolix.Core
         private void CheckEquipment()
         {
             _view.UnequipImplement();
-            if (EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand) == null)
+            if (EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand) == null)
                 return;
 
             // The direct cast throws if the saved item exists but is not an ImplementItem. The
             // null check below only covers GetItem returning null.
-            var implement = (ImplementItem)_view.GetItem(EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand).ItemId);
+            var implement = (ImplementItem)_view.GetItem(EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand).ItemId);
             if (implement == null)
                 return;
 
@@ -242,7 +242,7 @@ namespace Fennolix.Core
             InventorySaveRepository.RemoveItem(e.SelectedId.Value);
             _view.UpdateSelectingConstructions();
 
-            var equippedImplement = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
+            var equippedImplement = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
             var item = (ImplementItem)_view.GetItem(equippedImplement.ItemId);
             InventorySaveRepository.DecreaseDurability(item, equippedImplement.UniqueCode, 3);
 
@@ -274,7 +274,7 @@ namespace Fennolix.Core
             {
                 case InventoryTooltipModel.EquipState.Equip:
                     {
-                        var implement = (ImplementItem)_view.GetItem(EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand).ItemId);
+                        var implement = (ImplementItem)_view.GetItem(EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand).ItemId);
 
                         // Any attack animation in progress is ended before the model is swapped,
                         // so it cannot finish on the new tool.
@@ -466,7 +466,7 @@ namespace Fennolix.Core
                 case "Bush":
                     {
                         var bush = e.ObjectView.GetComponent<BushView>();
-                        var equippedEquipment = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
+                        var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
 
                         if (bush.Bush.HasBerries)
                         {
@@ -485,7 +485,7 @@ namespace Fennolix.Core
                         {
                             // A bush without berries can be chopped with an axe. Unlike trees,
                             // chopping a bush never reduces durability.
-                            equippedEquipment = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
+                            equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
                             if (equippedEquipment == null)
                                 return;
 
@@ -509,7 +509,7 @@ namespace Fennolix.Core
                     break;
                 case "Tree":
                     {
-                        var equippedEquipment = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
+                        var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
                         if (equippedEquipment == null)
                             return;
 
@@ -534,7 +534,7 @@ namespace Fennolix.Core
                     break;
                 case "Clod":
                     {
-                        var equippedEquipment = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
+                        var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
                         if (equippedEquipment == null)
                             return;
 
@@ -621,7 +621,7 @@ namespace Fennolix.Core
                     break;
                 case "Creature":
                     {
-                        var equippedEquipment = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
+                        var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
                         var creature = e.ObjectView.GetComponent<CreatureView>();
                         switch (creature.CreatureType)
                         {

@@ -154,7 +154,7 @@ namespace Fennolix.InventorySystem
             InventorySaveRepository.RemoveItem(_model.CurrentItem.Id, 
                 _model.CurrentUniqueCode);
 
-            var equipItem = EquipmentSaveRepository.GetEquippedItemId(EquipmentCell.EquipmentCellType.RightHand);
+            var equipItem = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
             // Only the dropped copy itself unequips the hand, not a spare of the same type.
             if (equipItem != null && equipItem.ItemId == invCell.ItemId && equipItem.UniqueCode == invCell.UniqueCode)
             {

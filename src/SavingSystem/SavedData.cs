@@ -82,7 +82,7 @@ namespace Fennolix.SavingSystem
         /// <summary>
         /// Heightmap resolution has the 2^n + 1 form Unity terrains use, here 257 = 256 + 1.
         /// </summary>
-        public const int DefaultHeightmapResolution = 257; //257
+        public const int DefaultHeightmapResolution = 257;
         /// <summary>
         /// World is centred on the origin, so generators sample x and z in [-Size/2, Size/2), e.g.
         /// [-1200, 1200) for 2400.

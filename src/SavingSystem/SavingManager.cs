@@ -14,7 +14,7 @@ namespace Fennolix.SavingSystem
     public class SavingManager
     {
         private static readonly string FileExtension = ".wld";
-        private static readonly string SavesPath = Application.persistentDataPath + "/" + "save_file.wld";
+        private static readonly string SavesPath = Application.persistentDataPath + "/save_file.wld";
         private static readonly string WorldsPath = "Worlds";
 
         private static SavingManager _instance;
@@ -63,10 +63,10 @@ namespace Fennolix.SavingSystem
             catch (Exception)
             {
                 var file = new StreamReader(Application.persistentDataPath + "/" + WorldsPath + "/" + worldName + FileExtension);
-                var jsonText = file.ReadToEnd();
+                var base64Text = file.ReadToEnd();
                 file.Close();
 
-                result = Convert.FromBase64String(jsonText);
+                result = Convert.FromBase64String(base64Text);
                 memStream = new MemoryStream(result);
 
                 using(var bsonReader = new BsonReader(memStream))
@@ -93,10 +93,10 @@ namespace Fennolix.SavingSystem
             catch (Exception)
             {
                 var file = new StreamReader(SavesPath);
-                var jsonText = file.ReadToEnd();
+                var base64Text = file.ReadToEnd();
                 file.Close();
 
-                result = Convert.FromBase64String(jsonText);
+                result = Convert.FromBase64String(base64Text);
                 memStream = new MemoryStream(result);
 
                 using(var bsonReader = new BsonReader(memStream))

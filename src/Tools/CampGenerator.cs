@@ -30,38 +30,36 @@ namespace Fennolix.Tools
             // picked.
             var position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 300,
                 Random.Range(-worldSize / 2, worldSize / 2));
-            var x = false;
+            var isOcean = false;
 
             do
             {
-                x = false;
+                isOcean = false;
                 if (Physics.Raycast(position, down, out hit))
                 {
                     if (hit.collider.tag == "Ocean")
                     {
-                        x = true;
+                        isOcean = true;
                         position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 300,
                             Random.Range(-worldSize / 2, worldSize / 2));
                     }
                     else
                     {
-                        x = false;
+                        isOcean = false;
                         camp.Position = hit.point;
                     }
                 }
-            } while (x);
+            } while (isOcean);
 
             // Int range 1..5 inclusive. It is both the number of passes and a factor in the
             // scatter radius, so more passes also spread wider.
-            var chance = Random.Range(1, 6);
-            var density = Random.Range(0.65f, 1.5f);
-
-            camp.Density = density;
+            var size = Random.Range(Camp.MinSize, Camp.MaxSize);
+            camp.Density = Random.Range(Camp.MinDensity, Camp.MaxDensity);
             LandedValue landedValue = null;
 
             // Each pass adds one skeleton or zombie. Points below height 60 or not landed skip the
             // rest of that pass, devices included.
-            for (int i = 0; i < chance; i++)
+            for (int i = 0; i < size; i++)
             {
                 // 1..100, so values 51..100 give a skeleton and 1..50 a zombie, each half the
                 // time.
@@ -69,7 +67,7 @@ namespace Fennolix.Tools
 
                 if (val > 50)
                 {
-                    landedValue = ObjectLander.LandObject(camp.Position, chance * camp.Density);
+                    landedValue = ObjectLander.LandObject(camp.Position, size * camp.Density);
                     if (landedValue == null || landedValue.Position.y < 60)
                         continue;
                     camp.Creatures.Add(new CreatureInWorld()
@@ -77,23 +75,23 @@ namespace Fennolix.Tools
                 }
                 else
                 {
-                    landedValue = ObjectLander.LandObject(camp.Position, chance * camp.Density);
+                    landedValue = ObjectLander.LandObject(camp.Position, size * camp.Density);
                     if (landedValue == null || landedValue.Position.y < 60)
                         continue;
                     camp.Creatures.Add(new CreatureInWorld()
                         {CreatureType = CreatureModel.CreatureType.Zombie, Position = landedValue.Position});
                 }
 
-                var f = false;
+                var isLanded = false;
                 // Retries until a landing at height 60 or above succeeds. If none can be found
                 // around the camp, this loop never ends.
-                while (!f)
+                while (!isLanded)
                 {
-                    landedValue = ObjectLander.LandObject(camp.Position, chance * camp.Density);
+                    landedValue = ObjectLander.LandObject(camp.Position, size * camp.Density);
                     if (landedValue == null || landedValue.Position.y < 60)
-                        f = false;
+                        isLanded = false;
                     else
-                        f = true;
+                        isLanded = true;
                 }
 
                 // Each pass replaces the campfire, so only the last pass's position is kept.
@@ -106,7 +104,7 @@ namespace Fennolix.Tools
                 // percent.
                 if (Random.Range(1, CampEvolutionAppearChance) <= CauldronChance)
                 {
-                    landedValue = ObjectLander.LandObject(camp.Position, chance * camp.Density);
+                    landedValue = ObjectLander.LandObject(camp.Position, size * camp.Density);
                     if (landedValue == null || landedValue.Position.y < 60)
                         continue;
                     camp.Cauldron = new CampDevice()
@@ -115,7 +113,7 @@ namespace Fennolix.Tools
 
                 if (Random.Range(1, CampEvolutionAppearChance) <= AnvilChance)
                 {
-                    landedValue = ObjectLander.LandObject(camp.Position, chance * camp.Density);
+                    landedValue = ObjectLander.LandObject(camp.Position, size * camp.Density);
                     if (landedValue == null || landedValue.Position.y < 60)
                         continue;
                     camp.Anvil = new CampDevice()

@@ -21,28 +21,28 @@ namespace Fennolix.Tools
         /// </summary>
         public static CreatureInWorld Generate(int worldSize)
         {
-            var deposit = new CreatureInWorld();
+            var creature = new CreatureInWorld();
 
             RaycastHit hit;
             var down = Vector3.down;
             var position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 1000,
                 Random.Range(-worldSize / 2, worldSize / 2));
-            var x = false;
+            var isOcean = false;
 
             do
             {
-                x = false;
+                isOcean = false;
                 if (Physics.Raycast(position, down, out hit))
                 {
                     if (hit.collider.tag == "Ocean")
                     {
-                        x = true;
+                        isOcean = true;
                         position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 1000,
                             Random.Range(-worldSize / 2, worldSize / 2));
                     }
                     else
                     {
-                        x = false;
+                        isOcean = false;
                         // isWall and rot are computed but not stored on the creature.
                         int isWall = Random.Range(1, 100) > 50 ? 3 : 0;
                         var rot = isWall == 0
@@ -50,7 +50,7 @@ namespace Fennolix.Tools
                             : Quaternion.FromToRotation(Vector3.up, hit.normal).eulerAngles;
                         Vector3 placePosition = new Vector3(hit.point.x, hit.point.y + 0.2f, hit.point.z);
 
-                        deposit = new CreatureInWorld()
+                        creature = new CreatureInWorld()
                         {
                             Position = placePosition,
                             CreatureType = GetRandomWorldAnimalType()
@@ -61,9 +61,9 @@ namespace Fennolix.Tools
                             Random.Range(-worldSize / 2, worldSize / 2));
                     }
                 }
-            } while (x);
+            } while (isOcean);
 
-            return deposit;
+            return creature;
         }
     }
 }

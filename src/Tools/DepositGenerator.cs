@@ -29,20 +29,19 @@ namespace Fennolix.Tools
             }
 
             // 1..39, since the int upper bound is exclusive; also scales the scatter radius.
-            var i = Random.Range(1, MaxDepositCount);
-            var c = Random.Range(0.75f, 1.5f);
+            var count = Random.Range(1, MaxDepositCount);
 
-            deposit.Size = i;
-            deposit.Density = c;
+            deposit.Size = count;
+            deposit.Density = Random.Range(Deposit.MinDensity, Deposit.MaxDensity);
 
-            for (int j = 0; j < i; j++)
+            for (int j = 0; j < count; j++)
             {
                 // Range(0, 0) always returns 0, so the check below never skips.
                 int v = Random.Range(0, 0);
 
                 if (v != 0) continue;
 
-                var landedValue = ObjectLander.LandObject(deposit.Position, i * deposit.Density);
+                var landedValue = ObjectLander.LandObject(deposit.Position, count * deposit.Density);
                 if (landedValue == null) continue;
 
                 // 1..99; the same value sets both HP and Size.

@@ -27,33 +27,31 @@ namespace Fennolix.Tools
             var down = Vector3.down;
             var position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 300,
                 Random.Range(-worldSize / 2, worldSize / 2));
-            var x = false;
+            var isOcean = false;
 
             do
             {
-                x = false;
+                isOcean = false;
                 if (Physics.Raycast(position, down, out hit))
                 {
                     if (hit.collider.tag == "Ocean")
                     {
-                        x = true;
+                        isOcean = true;
                         position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 300,
                             Random.Range(-worldSize / 2, worldSize / 2));
                     }
                     else
                     {
-                        x = false;
+                        isOcean = false;
                         forest.Position = hit.point;
                     }
                 }
-            } while (x);
+            } while (isOcean);
 
             // 1..79, since the int upper bound is exclusive.
             var count = Random.Range(1, MaxForestCount);
-            var density = Random.Range(0.65f, 1.5f);
-
             forest.Size = count;
-            forest.Density = density;
+            forest.Density = Random.Range(Forest.MinDensity, Forest.MaxDensity);
 
             for (int j = 0; j < count; j++)
             {
@@ -107,7 +105,7 @@ namespace Fennolix.Tools
                     {
                         HasBerries = hasBerries,
                         Position = landedValue.Position,
-                        HP = 50
+                        HP = Bush.MaxHP
                     });
                 }
 
@@ -147,14 +145,13 @@ namespace Fennolix.Tools
             var treeVisualTypes = System.Enum.GetValues(typeof(Tree.TreeVisualType));
             var treeVisualType =
                 (Tree.TreeVisualType) treeVisualTypes.GetValue(Random.Range(0, treeVisualTypes.Length));
-            var tree = new Tree()
+            return new Tree()
             {
                 HP = hp,
                 Position = landedValue.Position,
                 Size = hp,
                 VisualType = treeVisualType
             };
-            return tree;
         }
 
         public static Fungus AddFungus(Forest forest, int size)
@@ -166,11 +163,10 @@ namespace Fennolix.Tools
 
             var fungusTypes = System.Enum.GetValues(typeof(Fungus.FungusType));
             var fungusType = (Fungus.FungusType) fungusTypes.GetValue(Random.Range(0, fungusTypes.Length));
-            var fungus = new Fungus()
+            return new Fungus()
             {
                 IsJoint = true, Type = Fungus.FungusType.White, Position = landedValue.Position
             };
-            return fungus;
         }
 
         public static Bush AddBush(Forest forest, int size)
@@ -180,11 +176,10 @@ namespace Fennolix.Tools
                 return null;
 
             var hasBerries = Random.Range(1, 101) > 50;
-            var bush = new Bush()
+            return new Bush()
             {
-                HasBerries = hasBerries, Position = landedValue.Position, HP = 50
+                HasBerries = hasBerries, Position = landedValue.Position, HP = Bush.MaxHP
             };
-            return bush;
         }
 
         public static CreatureInWorld AddAnimal(Forest forest, int size)
@@ -196,9 +191,8 @@ namespace Fennolix.Tools
             var creatureType = Random.Range(1, 100) <= MinForestCount
                 ? CreatureModel.CreatureType.Pig
                 : CreatureModel.CreatureType.Duck;
-            var creature = new CreatureInWorld()
+            return new CreatureInWorld()
                 {CreatureType = creatureType, Position = landedValue.Position};
-            return creature;
         }
     }
 }

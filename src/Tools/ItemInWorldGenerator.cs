@@ -21,28 +21,28 @@ namespace Fennolix.Tools
             var down = Vector3.down;
             var position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 1000,
                 Random.Range(-worldSize / 2, worldSize / 2));
-            var x = false;
+            var isOcean = false;
 
             do
             {
-                x = false;
+                isOcean = false;
                 if (Physics.Raycast(position, down, out hit))
                 {
                     if (hit.collider.tag == "Ocean")
                     {
-                        x = true;
+                        isOcean = true;
                         position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 1000,
                             Random.Range(-worldSize / 2, worldSize / 2));
                     }
                     else
                     {
-                        x = false;
+                        isOcean = false;
                         // Values 51..99 give 3, else 0. The same value picks the rotation
                         // reference axis and becomes ItemId.
-                        int isWall = Random.Range(1, 100) > 50 ? 3 : 0;
+                        int itemId = Random.Range(1, 100) > 50 ? 3 : 0;
                         // For 0, rotation maps the right axis onto the surface normal; for 3, it
                         // maps the up axis.
-                        var rot = isWall == 0
+                        var rot = itemId == 0
                             ? Quaternion.FromToRotation(Vector3.right, hit.normal).eulerAngles
                             : Quaternion.FromToRotation(Vector3.up, hit.normal).eulerAngles;
 
@@ -52,13 +52,13 @@ namespace Fennolix.Tools
                         {
                             Position = placePosition,
                             Rotation = rot,
-                            ItemId = isWall
+                            ItemId = itemId
                         };
                         position = new Vector3(Random.Range(-worldSize / 2, worldSize / 2), 1000,
                             Random.Range(-worldSize / 2, worldSize / 2));
                     }
                 }
-            } while (x);
+            } while (isOcean);
 
             return itemInWorld;
         }

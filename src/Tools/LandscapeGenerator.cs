@@ -73,7 +73,7 @@ namespace Fennolix.Tools
             // detail layer is written back.
             _oceanGameObject.SetActive(false);
             
-            int[,] lm = t.terrainData.GetDetailLayer(0, 0, t.terrainData.detailWidth, t.terrainData.detailHeight, 0);
+            int[,] detailLayer = t.terrainData.GetDetailLayer(0, 0, t.terrainData.detailWidth, t.terrainData.detailHeight, 0);
             // Heightmap cells per detail cell. With heightmapResolution 513 and detailResolution
             // 512 it is 1, and it is 0 when detailResolution is larger, which would divide by zero
             // below.
@@ -82,26 +82,26 @@ namespace Fennolix.Tools
             {
                 for (int j = 0; j < t.terrainData.heightmapResolution - 1; j++)
                 {
-                    // GetHeight takes x first, so j is the column and i the row, matching lm[row,
-                    // column].
+                    // GetHeight takes x first, so j is the column and i the row, matching
+                    // detailLayer[row, column].
                     float worldH = t.terrainData.GetHeight(j, i);
                     if (worldH < _oceanGameObject.transform.position.y)
                     {
                         // Grass density 0 below the ocean surface and 1 at or above it. When
                         // several heightmap cells map to one detail cell, the last cell visited
                         // sets the value.
-                        lm[i / spawnResolution, j / spawnResolution] = 0;
+                        detailLayer[i / spawnResolution, j / spawnResolution] = 0;
                     }
                     else
                     {
-                        lm[i / spawnResolution, j / spawnResolution] = 1;
+                        detailLayer[i / spawnResolution, j / spawnResolution] = 1;
                     }
                 }
             }
             
             _oceanGameObject.SetActive(true);
             
-            t.terrainData.SetDetailLayer(0, 0, 0, lm);
+            t.terrainData.SetDetailLayer(0, 0, 0, detailLayer);
         }
 
         public class LandscapeGeneratorEventArgs: EventArgs

@@ -13,7 +13,7 @@ namespace Fennolix.Tools
         {
             Well well = new Well();
             Vector3 direction = Vector3.down;
-            // The casts use the int division worldSize / 2 and Random.Range's int overload, so
+            // The coordinates use the int division worldSize / 2 and Random.Range's int overload, so
             // positions are whole numbers in [-worldSize/2, worldSize/2). For example, worldSize
             // 1000 gives -500 to 499.
             Vector3 origin = new Vector3(UnityEngine.Random.Range(-worldSize / 2, worldSize / 2), 1000,
@@ -38,7 +38,7 @@ namespace Fennolix.Tools
                     {
                         isOcean = false;
                         well.Position = hit.point;
-                        well.WaterLevel = 100;
+                        well.WaterLevel = Well.MaxWaterLevel;
                     }
                 }
             } while (isOcean);

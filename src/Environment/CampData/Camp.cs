@@ -10,15 +10,15 @@ namespace Fennolix.Environment.CampData
     /// </summary>
     public class Camp
     {
+        /// <summary>
+        /// Size and density bounds are declared here and used by code outside this class.
+        /// </summary>
         public const int MinSize = 1;
         public const int MaxSize = 6;
         
         public const float MinDensity = 0.65f;
         public const float MaxDensity = 1.5f;
 
-        /// <summary>
-        /// Size and density bounds are declared here and used by code outside this class.
-        /// </summary>
         public float Density;
         public Vector3 Position;
         public List<CreatureInWorld> Creatures;

@@ -62,10 +62,9 @@ namespace Fennolix.SavingSystem.Repositories
         /// <summary>
         /// Returns the whole cell, or null when the slot is empty.
         /// </summary>
-        public static EquipmentCell GetEquippedItemId(EquipmentCell.EquipmentCellType cellType)
+        public static EquipmentCell GetEquippedCell(EquipmentCell.EquipmentCellType cellType)
         {
-            var equippedItem = SavingManager.Instance.SaveData.CurrentCharacter.Equipment.Cells.FirstOrDefault(x => x.CellType == cellType);
-            return equippedItem;
+            return SavingManager.Instance.SaveData.CurrentCharacter.Equipment.Cells.FirstOrDefault(x => x.CellType == cellType);
         }
 
         /// <summary>

@@ -137,7 +137,7 @@ namespace Fennolix.SavingSystem.Repositories
         {
             // Counts cells, not items: 16 cells means full whatever their stack sizes. AddItem
             // does not check this.
-            return SavingManager.Instance.SaveData.CurrentCharacter.Inventory.Cells.Count() >= 16;
+            return SavingManager.Instance.SaveData.CurrentCharacter.Inventory.Cells.Count >= InventoryPanelModel.MaxInventorySize;
         }
 
         public static bool IsCanBeTaked(Item item)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Fennolix.Environment.Player;
 
 namespace Fennolix.SavingSystem.Repositories
 {
@@ -28,7 +29,7 @@ namespace Fennolix.SavingSystem.Repositories
         public static void AddHungryPoints(int value)
         {
             // Capped at 100. Example: 90 plus 25 gives 100.
-            SavingManager.Instance.SaveData.CurrentCharacter.HnP = SavingManager.Instance.SaveData.CurrentCharacter.HnP + value < 100 ? SavingManager.Instance.SaveData.CurrentCharacter.HnP + value : 100;
+            SavingManager.Instance.SaveData.CurrentCharacter.HnP = SavingManager.Instance.SaveData.CurrentCharacter.HnP + value < PlayerModel.MaxHungryPoints ? SavingManager.Instance.SaveData.CurrentCharacter.HnP + value : PlayerModel.MaxHungryPoints;
         }
 
         public static void SetHealthPoints(int value)
@@ -43,7 +44,7 @@ namespace Fennolix.SavingSystem.Repositories
 
         public static void AddHealthPoints(int value)
         {
-            SavingManager.Instance.SaveData.CurrentCharacter.Hp = SavingManager.Instance.SaveData.CurrentCharacter.Hp + value < 100 ? SavingManager.Instance.SaveData.CurrentCharacter.Hp + value : 100;
+            SavingManager.Instance.SaveData.CurrentCharacter.Hp = SavingManager.Instance.SaveData.CurrentCharacter.Hp + value < PlayerModel.MaxHealthPoints ? SavingManager.Instance.SaveData.CurrentCharacter.Hp + value : PlayerModel.MaxHealthPoints;
         }
 
         /// <summary>
