@@ -29,7 +29,7 @@ namespace Fennolix.Tools
             }
 
             // 1..39, since the int upper bound is exclusive; also scales the scatter radius.
-            var count = Random.Range(1, MaxDepositCount);
+            var count = Random.Range(1, Deposit.MaxSize);
 
             deposit.Size = count;
             deposit.Density = Random.Range(Deposit.MinDensity, Deposit.MaxDensity);
@@ -45,7 +45,7 @@ namespace Fennolix.Tools
                 if (landedValue == null) continue;
 
                 // 1..99; the same value sets both HP and Size.
-                var hp = Random.Range(1, 100);
+                var hp = Random.Range(1, Clod.MaxSize);
 
                 var clodVisualTypes = System.Enum.GetValues(typeof(Clod.ClodVisualType));
                 var clodVisualType =

@@ -49,7 +49,7 @@ namespace Fennolix.Tools
             } while (isOcean);
 
             // 1..79, since the int upper bound is exclusive.
-            var count = Random.Range(1, MaxForestCount);
+            var count = Random.Range(1, Forest.MaxSize);
             forest.Size = count;
             forest.Density = Random.Range(Forest.MinDensity, Forest.MaxDensity);
 
@@ -66,7 +66,7 @@ namespace Fennolix.Tools
                     if (landedValue == null || landedValue.Position.y < 60)
                         continue;
                     
-                    var hp = Random.Range(1, 100);
+                    var hp = Random.Range(1, Tree.MaxSize);
                     
                     var treeVisualTypes = System.Enum.GetValues(typeof(Tree.TreeVisualType));
                     var treeVisualType = (Tree.TreeVisualType) treeVisualTypes.GetValue(Random.Range(0, treeVisualTypes.Length));
@@ -117,9 +117,8 @@ namespace Fennolix.Tools
                     if (landedValue == null || landedValue.Position.y < 60) continue;
                     
                     
-                    // MinForestCount (30) is reused as the pig threshold, giving about 30 of 99
-                    // pigs and the rest ducks.
-                    var creatureType = Random.Range(1, 100) <= MinForestCount
+                    // About 30 of 99 are pigs and the rest ducks.
+                    var creatureType = Random.Range(1, 100) <= 30
                         ? CreatureModel.CreatureType.Pig
                         : CreatureModel.CreatureType.Duck;
                     forest.Animals.Add(new CreatureInWorld()
@@ -140,7 +139,7 @@ namespace Fennolix.Tools
             if (landedValue == null || landedValue.Position.y < 60)
                 return null;
 
-            var hp = Random.Range(1, 100);
+            var hp = Random.Range(1, Tree.MaxSize);
 
             var treeVisualTypes = System.Enum.GetValues(typeof(Tree.TreeVisualType));
             var treeVisualType =
@@ -188,7 +187,7 @@ namespace Fennolix.Tools
             if (landedValue == null || landedValue.Position.y < 60)
                 return null;
 
-            var creatureType = Random.Range(1, 100) <= MinForestCount
+            var creatureType = Random.Range(1, 100) <= 30
                 ? CreatureModel.CreatureType.Pig
                 : CreatureModel.CreatureType.Duck;
             return new CreatureInWorld()

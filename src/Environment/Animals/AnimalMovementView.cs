@@ -141,7 +141,7 @@ namespace Fennolix.Environment.Animals
                 // wandering stays around the home point.
                 if (Vector3.Distance(transform.position, _homeTarget.position) >= 30)
                 {
-                    var dir = new Vector3(_homeTarget.transform.position.x, transform.position.y, _homeTarget.transform.position.z) -
+                    var dir = new Vector3(_homeTarget.position.x, transform.position.y, _homeTarget.position.z) -
                               transform.position;
 
                     transform.rotation = Quaternion.LookRotation(dir, Vector3.up);
@@ -325,7 +325,7 @@ namespace Fennolix.Environment.Animals
             
             // Only walkSpeed is used here. The creature always pushes toward its local forward
             // direction.
-            Vector3 targetVelocity = new Vector3(0, 0, 1f * targetSpeed);
+            Vector3 targetVelocity = new Vector3(0, 0, targetSpeed);
 
             targetVelocity = transform.TransformDirection(targetVelocity);
 
@@ -355,7 +355,6 @@ namespace Fennolix.Environment.Animals
                 velocityChange.y = 0;
             }
 
-            Vector3 currentDirection = transform.TransformDirection(Vector3.down);
             Ray ray = new Ray(transform.position, Vector3.down);
                 
             // Tilts only the roll (z) toward the terrain normal below, so yaw from steering is
@@ -367,7 +366,7 @@ namespace Fennolix.Environment.Animals
                 var smoothEuler = new Vector3(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y,
                     toRotation.eulerAngles.z);
                 
-                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(smoothEuler), Time.deltaTime * 1f);
+                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(smoothEuler), Time.deltaTime);
 
                 Debug.DrawRay(ray.origin, ray.direction * 1000);
             }

@@ -56,8 +56,7 @@ namespace Fennolix.Environment.Animals
                 
                     Destroy(gameObject);
 
-                    var repository = WorldSaveRepository.GetCurrentWorld();
-                    repository.CreatureInWorldHolder.CreaturesInWorld.Remove(CreatureInWorld);
+                    WorldSaveRepository.GetCurrentWorld().CreatureInWorldHolder.CreaturesInWorld.Remove(CreatureInWorld);
                 }).AddTo(this);
 
                 base.Death();

@@ -69,11 +69,11 @@ namespace Fennolix.Environment.CampData
                 creatureView.CreatureInWorld = creature;
                 creatureView.transform.position = creature.Position;
                 
-                AnimalMovementView amw = creatureView.GetComponent<AnimalMovementView>();
-                amw.SetHomeTarget(campfire.transform);
+                AnimalMovementView movementView = creatureView.GetComponent<AnimalMovementView>();
+                movementView.SetHomeTarget(campfire.transform);
                 // Monsters load inert (kinematic, animator off) and start moving only once
                 // something calls Enable.
-                amw.Disable();
+                movementView.Disable();
             }
 
             if (camp.Cauldron != null)

@@ -30,14 +30,14 @@ namespace Fennolix.Environment.Common
             
             _constructionsInWorldHolder = constructionsInWorldHolder;
 
-            var itemsParent = new GameObject("Constructions");
-            itemsParent.transform.parent = _currentWorldHolder;
+            var constructionsParent = new GameObject("Constructions");
+            constructionsParent.transform.parent = _currentWorldHolder;
 
             foreach (var construction in _constructionsInWorldHolder.Constructions)
             {
                 // Every saved ConstructionId must exist in BuildObjects, otherwise build is null.
                 var build = _buildsScriptableObject.BuildObjects.FirstOrDefault(x => x.ItemId == construction.ConstructionId);
-                var model = Object.Instantiate(build.buildPrefab, itemsParent.transform);
+                var model = Object.Instantiate(build.buildPrefab, constructionsParent.transform);
 
                 model.transform.position = construction.Position;
                 model.transform.rotation = Quaternion.Euler(construction.Rotation.x, construction.Rotation.y,

@@ -72,7 +72,7 @@ namespace Fennolix.Environment.Common
             }
 
             // The 0.4 floor means night never goes fully dark. The ramps matter only above 0.4, so
-            // the multiplier is 0.4 at 0.24 and 0.5 at 0.24 after the ramp.
+            // the multiplier is 0.4 up to about 0.238 and the ramp's 0.5 at 0.24.
             if (intensityMultiplier < 0.4f)
             {
                 intensityMultiplier = 0.4f;

@@ -46,13 +46,13 @@ namespace Fennolix.Environment.Common
 		/// </summary>
 		public List<ItemInWorld> GetItemsInWorld()
 		{
-			List<ItemInWorld> _items = new List<ItemInWorld>();
+			List<ItemInWorld> items = new List<ItemInWorld>();
 			foreach(ItemObjectView itemObjectView in _itemsObjectView)
 			{
 				if (itemObjectView==null) {
 					continue;
 				}
-				_items.Add(new ItemInWorld() {
+				items.Add(new ItemInWorld() {
 					ItemId = itemObjectView.ItemId,
 					Position = itemObjectView.transform.position,
 					Rotation = itemObjectView.transform.rotation.eulerAngles,
@@ -61,7 +61,7 @@ namespace Fennolix.Environment.Common
 				});
 			}
 
-			return _items;
+			return items;
 		}
 		
 		/// <summary>

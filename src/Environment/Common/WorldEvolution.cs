@@ -7,11 +7,11 @@ namespace Fennolix.Environment.Common
 	public class WorldEvolution : MonoBehaviour
 	{
 		/// <summary>
-		/// Sets every well in the current save to a water level of 100.
+		/// Sets every well in the current save to a full water level, Well.MaxWaterLevel.
 		/// </summary>
 		public void FillWells()
 		{
-			SavingManager.Instance.SaveData.CurrentWorld.Wells.ForEach(x => x.WaterLevel = 100);
+			SavingManager.Instance.SaveData.CurrentWorld.Wells.ForEach(x => x.WaterLevel = Well.MaxWaterLevel);
 		}
 	}
 }

@@ -32,7 +32,7 @@ namespace Fennolix.Environment.DepositData
 		{	
 			// Stone count is hp divided by 15, capped at the StoneDrop list length and raised to
 			// at least 1; for example hp 70 gives 4 stones, hp 10 gives 1.
-			int stoneDropCount = hp/IronOreChance < StoneDrop.Count ? hp/IronOreChance :  StoneDrop.Count;
+			int stoneDropCount = hp/15 < StoneDrop.Count ? hp/15 :  StoneDrop.Count;
 			if(stoneDropCount < MinDropCount)stoneDropCount = MinDropCount;
 			// The result of this Clamp is discarded, so it does not change stoneDropCount.
 			Mathf.Clamp(stoneDropCount, MinDropCount, 5);

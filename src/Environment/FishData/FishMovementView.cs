@@ -124,8 +124,7 @@ namespace Fennolix.Environment.FishData
 				});
 		}
 		void FixedUpdate () {
-			float targetSpeed = walkSpeed;
-			Vector3 targetVelocity = new Vector3(0, 0, 1) * targetSpeed;
+			Vector3 targetVelocity = new Vector3(0, 0, 1) * walkSpeed;
 			
 			targetVelocity = transform.TransformDirection(targetVelocity);
 
@@ -174,7 +173,7 @@ namespace Fennolix.Environment.FishData
 
 			rigidbody.AddForce(velocityChange, ForceMode.VelocityChange);
  
-			// apply extra gravity from multiplier:
+			// apply extra gravity:
 			Vector3 extraGravityForce = new Vector3(0,-gravity * rigidbody.mass,0);
 			rigidbody.AddForce(extraGravityForce);
 		}
@@ -193,8 +192,7 @@ namespace Fennolix.Environment.FishData
 				isRotatingBusy = true;
 				
 				Vector3 toRotation = (_initPos - transform.position).normalized;
-				Quaternion newRotation = Quaternion.LookRotation(toRotation);
-				transform.rotation = newRotation;
+				transform.rotation = Quaternion.LookRotation(toRotation);
 			}
 			
 			if (distanceFromHome < 4.0f && isMoveHome)

@@ -57,26 +57,26 @@ namespace Fennolix.Environment.ForestData
 		/// </summary>
 		public void Load(Forest forest)
 		{
-			var forestGO = Instantiate(_forestView);
-			forestGO.transform.parent = _currentWorldHolder;
-			forestGO.Forest = forest;
-			forestGO.transform.position = forest.Position;
+			var forestView = Instantiate(_forestView);
+			forestView.transform.parent = _currentWorldHolder;
+			forestView.Forest = forest;
+			forestView.transform.position = forest.Position;
 			foreach (Tree tree in forest.Trees)
 			{
 				TreeView treeView = null;
 				switch(tree.VisualType)
 				{
 					case Tree.TreeVisualType.Pine:
-						treeView = Instantiate(_pine, forestGO.transform);
+						treeView = Instantiate(_pine, forestView.transform);
 						break;
 					case Tree.TreeVisualType.AcaciaFirst:
-						treeView = Instantiate(_acaciaFirst, forestGO.transform);
+						treeView = Instantiate(_acaciaFirst, forestView.transform);
 						break;
 					case Tree.TreeVisualType.AcaciaSecond:
-						treeView = Instantiate(_acaciaSecond, forestGO.transform);
+						treeView = Instantiate(_acaciaSecond, forestView.transform);
 						break;
 					case Tree.TreeVisualType.Stump:
-						treeView = Instantiate(_stump, forestGO.transform);
+						treeView = Instantiate(_stump, forestView.transform);
 						break;
 				}
 
@@ -93,7 +93,7 @@ namespace Fennolix.Environment.ForestData
 				switch (fungus.Type)
 				{
 					case Fungus.FungusType.White:
-						fungusView = Instantiate(_whiteFungusView, forestGO.transform);
+						fungusView = Instantiate(_whiteFungusView, forestView.transform);
 						break;
 				}
 				// A fungus type without a case leaves fungusView null and throws here.
@@ -105,8 +105,7 @@ namespace Fennolix.Environment.ForestData
 			
 			foreach (Bush bush in forest.Bushes)
 			{
-				BushView bushView = null; 
-				bushView = Instantiate(_bush_v4, forestGO.transform);
+				BushView bushView = Instantiate(_bush_v4, forestView.transform);
 
 				bushView.CurrentWorldHolder = _currentWorldHolder;
 				bushView.Bush = bush;
@@ -123,10 +122,10 @@ namespace Fennolix.Environment.ForestData
 					case CreatureModel.CreatureType.Fish:
 						break;
 					case CreatureModel.CreatureType.Pig:
-						animalView = Instantiate(_pigView, forestGO.transform);
+						animalView = Instantiate(_pigView, forestView.transform);
 						break;
 					case CreatureModel.CreatureType.Duck:
-						animalView = Instantiate(_duckView, forestGO.transform);
+						animalView = Instantiate(_duckView, forestView.transform);
 						break;
 				}
 				// A Fish entry leaves animalView null, so this line throws for it.
@@ -137,7 +136,7 @@ namespace Fennolix.Environment.ForestData
 				animalView.GetComponent<AnimalMovementView>().Disable();
 			}
 			
-			_forests.Add(forestGO);
+			_forests.Add(forestView);
 		}
 
 		/// <summary>
@@ -147,8 +146,7 @@ namespace Fennolix.Environment.ForestData
 		{
 			for (int i = 0; i < 5; i++)
 			{
-				int rng = Random.Range(0, _forests.Count);
-				var forestView = _forests[rng];
+				var forestView = _forests[Random.Range(0, _forests.Count)];
 				
 				var tree = ForestGenerator.AddTree(forestView.Forest, forestView.Forest.Size);
 				if (tree != null)
@@ -219,8 +217,7 @@ namespace Fennolix.Environment.ForestData
 						continue;
 					}
 	
-					BushView bushView = null;
-					bushView = Instantiate(_bush_v4, forestView.transform);
+					BushView bushView = Instantiate(_bush_v4, forestView.transform);
 					forestView.Forest.Bushes.Add(bush);
 					bushView.Bush = bush;
 					bushView.Forest = forestView.Forest;

@@ -23,20 +23,20 @@ namespace Fennolix.Environment.ForestData
         public void ShowDrop(int hp, int minCount, int maxCount)
         {
             // Integer division, so any hp under 15 yields zero before the clamp.
-            var countView = hp / 15 < this.Drop.Count ? hp / 15 : this.Drop.Count;
+            var count = hp / 15 < this.Drop.Count ? hp / 15 : this.Drop.Count;
 
             // The clamp runs after the list cap, so a minCount above Drop.Count would index past
             // the list.
-            if (countView < minCount)
+            if (count < minCount)
             {
-                countView = minCount;
+                count = minCount;
             }
-            else if (countView > maxCount)
+            else if (count > maxCount)
             {
-                countView = maxCount;
+                count = maxCount;
             }
 
-            for (var i = 0; i < countView; i++)
+            for (var i = 0; i < count; i++)
             {
                 this.Drop[i].gameObject.SetActive(true);
                 WorldSaveRepository.GetCurrentWorld().ItemsInWorldHolder.AddItemInWorld(this.Drop[i]);

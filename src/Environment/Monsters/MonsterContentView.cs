@@ -16,10 +16,10 @@ namespace Fennolix.Environment.Monsters
         public void ShowDrop()
         {
             // The int overload excludes its upper bound, so Drop.Count + 1 lets the whole list drop.
-            var countView = Random.Range(this._minDropCount, this.Drop.Count + 1);
-            countView = Mathf.Min(Mathf.Clamp(countView, 1, 5), this.Drop.Count);
+            var count = Random.Range(this._minDropCount, this.Drop.Count + 1);
+            count = Mathf.Min(Mathf.Clamp(count, 1, 5), this.Drop.Count);
 
-            for (var i = 0; i < countView; i++)
+            for (var i = 0; i < count; i++)
             {
                 this.Drop[i].gameObject.SetActive(true);
             }

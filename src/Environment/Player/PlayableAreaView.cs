@@ -13,7 +13,7 @@ namespace Fennolix.Environment.Player
         {
             // Assumes anything tagged Creature carries a CreatureView and the movement component
             // for its type.
-            if (other.tag == "Creature")
+            if (other.tag == CreatureView.Tag)
             {
                 var creature = other.GetComponent<CreatureView>();
 
@@ -36,7 +36,7 @@ namespace Fennolix.Environment.Player
 
         private void OnTriggerExit(Collider other)
         {
-            if (other.tag == "Creature")
+            if (other.tag == CreatureView.Tag)
             {
                 var creature = other.GetComponent<CreatureView>();
 

@@ -20,16 +20,16 @@ namespace Fennolix.Environment.Player
 
         void Start()
         {
-            this._interactorAreaView.OnPressedUp += i =>
+            this._interactorAreaView.OnPressedUp += position =>
             {
                 Debug.Log("TOUCHED");
-                this.checkTouchUp(i);
+                this.checkTouchUp(position);
             };
 
-            this._interactorAreaView.OnPressedDown += i =>
+            this._interactorAreaView.OnPressedDown += position =>
             {
                 Debug.Log("TOUCHED");
-                this.checkTouchDown(i);
+                this.checkTouchDown(position);
             };
         }
 

@@ -196,7 +196,7 @@ namespace Fennolix.Environment.Player
             var direction = this.transform.TransformDirection(Vector3.down);
             // The player is turned off while casting so its own collider cannot be hit.
             this.gameObject.SetActive(false);
-            var ray = new Vector3(this.transform.position.x, this.transform.position.y + 1000, this.transform.position.z);
+            var origin = new Vector3(this.transform.position.x, this.transform.position.y + 1000, this.transform.position.z);
             var isOcean = false;
 
             // Loops forever if every sample hits Ocean; if nothing is hit at all, the loop ends
@@ -204,13 +204,13 @@ namespace Fennolix.Environment.Player
             do
             {
                 isOcean = false;
-                if (Physics.Raycast(ray, direction, out hit))
+                if (Physics.Raycast(origin, direction, out hit))
                 {
                     if (hit.collider.tag == "Ocean")
                     {
                         isOcean = true;
                         // Picks a new random x,z within half the world size in each direction.
-                        ray = new Vector3(UnityEngine.Random.Range(-worldSize / 2, worldSize / 2), 1000f, UnityEngine.Random.Range(-worldSize / 2, worldSize / 2));
+                        origin = new Vector3(UnityEngine.Random.Range(-worldSize / 2, worldSize / 2), 1000f, UnityEngine.Random.Range(-worldSize / 2, worldSize / 2));
                     }
                     else
                     {

@@ -39,7 +39,7 @@ namespace Fennolix.Environment.Player
                 else SetNormalPosition();
             }
             
-            var isUnderwaterColor = transform.position.y < _ocean.transform.position.y - 0.1f;
+            var isUnderwaterColor = transform.position.y < _ocean.position.y - 0.1f;
             // Only transitions act here; the splash sound and ocean toggle would otherwise fire
             // every frame.
             if (isUnderwaterColor != IsUnderwaterColor)
@@ -67,7 +67,7 @@ namespace Fennolix.Environment.Player
             {
                 _currentTime += Time.deltaTime;
                 
-                if (_currentTime >= 1f)
+                if (_currentTime >= PlayerModel.OxygenDecreaseInterval)
                 {
                     OnOxygenChanged?.Invoke(this, new OxygenEventArgs
                     {
