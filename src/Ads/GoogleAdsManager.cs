@@ -17,10 +17,10 @@ namespace Fennolix.Ads
 
         private void RequestInterstitial()
         {
-            string adUnitId1 = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
+            string adUnitId = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
             
             // Initialize an InterstitialAd.
-            _interstitial = new InterstitialAd(adUnitId1);
+            _interstitial = new InterstitialAd(adUnitId);
             // Create empty ad request.
             AdRequest request = new AdRequest.Builder().Build();
 

@@ -34,8 +34,7 @@ namespace Fennolix.Components
             } else if (_counter == 6)
             {
                 _loadingText.text =  SmartLocalization.LanguageManager.Instance.GetTextValue("#LOADING") + "...";
-                // Reset after three dots; the next frame shows the plain text until frame two adds
-                // one dot.
+                // Reset after three dots; they stay until frame two sets one dot again.
                 _counter = 0;
             }
         }

@@ -34,7 +34,7 @@ namespace Fennolix.Core
         {
             _view = view;
             _model = model;
-            _view.OnViewDisabled += HandleViewDestroyed;
+            _view.OnViewDisabled += HandleViewDisabled;
             _view.OnViewEnabled += HandleViewEnabled;
             _model.CurrentGameState = CoreGameModel.CoreGameState.Survival;
             _view.OnItemTouched += HandleItemTouched;
@@ -54,7 +54,7 @@ namespace Fennolix.Core
         }
 
         /// <summary>
-        /// The static repository events are hooked here and unhooked in HandleViewDestroyed, so
+        /// The static repository events are hooked here and unhooked in HandleViewDisabled, so
         /// each enable needs a matching disable. Otherwise a second enable would run
         /// HandleHealthEmpty twice per death.
         /// </summary>
@@ -97,10 +97,10 @@ namespace Fennolix.Core
         }
 
         /// <summary>
-        /// The view disable event is routed here, so static subscriptions end whenever the view is
+        /// Hooked on the view's disable event, so static subscriptions end whenever the view is
         /// disabled, not only when it is destroyed.
         /// </summary>
-        private void HandleViewDestroyed()
+        private void HandleViewDisabled()
         {
             PlayerSaveRepository.OnHealthEmpty -= HandleHealthEmpty;
             InventorySaveRepository.OnDurabilityEmpty -= HandleDurabilityEmpty;
@@ -115,8 +115,8 @@ namespace Fennolix.Core
 
         /// <summary>
         /// Rebuilds the hand model from the saved right-hand slot. It always unequips first, so an
-        /// empty slot or an id that is not an ImplementItem leaves the hand empty. A non-implement
-        /// id returns early without touching the build button.
+        /// empty slot or an id that GetItem does not find leaves the hand empty and returns early
+        /// without touching the build button.
         /// </summary>
         private void CheckEquipment()
         {
@@ -144,14 +144,14 @@ namespace Fennolix.Core
 
         /// <summary>
         /// Each decreased tick removes 1 oxygen. Once oxygen is at or below 0, each further tick
-        /// also costs 1 health. Surfacing refills oxygen to 30 at once. For example, 31 ticks
+        /// also costs 1 health. Surfacing refills oxygen to 30 at once. For example, 30 ticks
         /// underwater from a full bar cost 1 health.
         /// </summary>
         private void HandleOxygenChanged(object sender, UnderwaterCameraView.OxygenEventArgs e)
         {
             if (e.IsDecreased)
             {
-                PlayerSaveRepository.SubstractOxygen(1);
+                PlayerSaveRepository.SubstractOxygen(PlayerModel.OxygenDecreaseValue);
                 if (PlayerSaveRepository.GetOxygen() <= 0)
                     PlayerSaveRepository.SubstractHealthPoints(1);
 
@@ -160,8 +160,7 @@ namespace Fennolix.Core
             }
             else
             {
-                // 30 is the refill value on surfacing and acts as the full oxygen bar here.
-                PlayerSaveRepository.SetOxygen(30);
+                PlayerSaveRepository.SetOxygen(PlayerModel.MaxOxygen);
                 _view.IsOxygenbarShowing(false);
             }
         }
@@ -242,9 +241,9 @@ namespace Fennolix.Core
             InventorySaveRepository.RemoveItem(e.SelectedId.Value);
             _view.UpdateSelectingConstructions();
 
-            var equippedImplement = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
-            var item = (ImplementItem)_view.GetItem(equippedImplement.ItemId);
-            InventorySaveRepository.DecreaseDurability(item, equippedImplement.UniqueCode, 3);
+            var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
+            var equippedImplement = (ImplementItem)_view.GetItem(equippedEquipment.ItemId);
+            InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, ImplementItem.DefaultDurabilityDecreaseValue);
 
             _view.PlaySound(SoundsManagerView.SoundType.Build);
             _view.AttackUp();
@@ -362,12 +361,12 @@ namespace Fennolix.Core
         /// </summary>
         private void HandlePlayerHungry(object sender, EventArgs e)
         {
-            PlayerSaveRepository.SubstractHungryPoints(1);
+            PlayerSaveRepository.SubstractHungryPoints(PlayerModel.StarvationValue);
 
             if (PlayerSaveRepository.GetHungryPoints() <= 0)
                 PlayerSaveRepository.SubstractHealthPoints(1);
-            else if (PlayerSaveRepository.GetHungryPoints() >= 50)
-                PlayerSaveRepository.AddHealthPoints(4);
+            else if (PlayerSaveRepository.GetHungryPoints() >= PlayerModel.StarvationNormalValue)
+                PlayerSaveRepository.AddHealthPoints(PlayerModel.StarvationFullnessValue);
 
             _view.UpdatePlayerBars();
         }
@@ -382,7 +381,7 @@ namespace Fennolix.Core
             Debug.Log("HandlePlayerPickedUp()");
             switch (_model.CurrentObjectInteractEventArgs.Tag)
             {
-                case "Item":
+                case ItemObjectView.Tag:
                     {
                         Debug.Log("case ItemObjectView.Tag:");
                         var item = _model.CurrentObjectInteractEventArgs.ObjectView.GetComponent<ItemObjectView>();
@@ -392,7 +391,7 @@ namespace Fennolix.Core
                         _view.PlaySound(SoundsManagerView.SoundType.Take);
                     }
                     break;
-                case "Bush":
+                case BushView.Tag:
                     {
                         var bush = _model.CurrentObjectInteractEventArgs.ObjectView.GetComponent<BushView>();
                         // Berries are added with an empty unique code and a durability of -1,
@@ -404,7 +403,7 @@ namespace Fennolix.Core
                         _view.PlaySound(SoundsManagerView.SoundType.Take);
                     }
                     break;
-                case "Creature":
+                case CreatureView.Tag:
                     {
                         var item = _model.CurrentObjectInteractEventArgs.ObjectView.GetComponent<ItemObjectView>();
                         InventorySaveRepository.AddItem(_view.GetItem(item.ItemId), item.UniqueCode, item.Durability);
@@ -415,7 +414,7 @@ namespace Fennolix.Core
                     break;
                 // Only SmallGoldSack pays out, from 3 to 9 gold because the integer upper bound is
                 // excluded. Gold is refreshed for every device type.
-                case "Device":
+                case DeviceView.Tag:
                     {
                         var device = _model.CurrentObjectInteractEventArgs.ObjectView.GetComponent<DeviceView>();
                         switch (device.Type)
@@ -442,7 +441,7 @@ namespace Fennolix.Core
         {
             switch (e.Tag)
             {
-                case "Item":
+                case ItemObjectView.Tag:
                     {
                         // A full inventory still accepts an item that IsCanBeTaked allows, such as
                         // one that can stack. Otherwise the inventory button pulses and nothing is
@@ -450,9 +449,9 @@ namespace Fennolix.Core
                         if (InventorySaveRepository.IsFull())
                         {
                             var itemObj = e.ObjectView.GetComponent<ItemObjectView>();
-                            var i = _view.GetItem(itemObj.ItemId);
+                            var item = _view.GetItem(itemObj.ItemId);
 
-                            if (!InventorySaveRepository.IsCanBeTaked(i))
+                            if (!InventorySaveRepository.IsCanBeTaked(item))
                             {
                                 _view.PulseInventoryButton();
                                 return;
@@ -463,7 +462,7 @@ namespace Fennolix.Core
                         _view.PlayPlayerPickUp();
                     }
                     break;
-                case "Bush":
+                case BushView.Tag:
                     {
                         var bush = e.ObjectView.GetComponent<BushView>();
                         var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
@@ -507,7 +506,7 @@ namespace Fennolix.Core
                         }
                     }
                     break;
-                case "Tree":
+                case TreeView.Tag:
                     {
                         var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
                         if (equippedEquipment == null)
@@ -527,12 +526,12 @@ namespace Fennolix.Core
                             _view.AttackUp();
                             _view.PlaySound(SoundsManagerView.SoundType.Chop);
                             _view.PlayParticleEffect(ParticlesPoolView.EffectType.WoodenHit, e.Point);
-                            InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, 3);
+                            InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, ImplementItem.DefaultDurabilityDecreaseValue);
                             _view.UpdateInventory(equippedImplement.Id, equippedEquipment.UniqueCode);
                         }
                     }
                     break;
-                case "Clod":
+                case ClodView.Tag:
                     {
                         var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
                         if (equippedEquipment == null)
@@ -553,11 +552,11 @@ namespace Fennolix.Core
                         _view.AttackUp();
                         _view.PlaySound(SoundsManagerView.SoundType.Chop);
                         _view.PlayParticleEffect(ParticlesPoolView.EffectType.StoneHit, e.Point);
-                        InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, 3);
+                        InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, ImplementItem.DefaultDurabilityDecreaseValue);
                         _view.UpdateInventory(equippedImplement.Id, equippedEquipment.UniqueCode);
                     }
                     break;
-                case "Device":
+                case DeviceView.Tag:
                     {
                         var device = e.ObjectView.GetComponent<DeviceView>();
                         switch(device.Type)
@@ -601,7 +600,7 @@ namespace Fennolix.Core
                                     _view.PlayParticleEffect(ParticlesPoolView.EffectType.WellDrink, e.Point);
 
                                     well.Well.Drink(35);
-                                    PlayerSaveRepository.AddHungryPoints(10);
+                                    PlayerSaveRepository.AddHungryPoints(Well.DrinkEffect);
                                     _view.UpdatePlayerBars();
                                 }
                                 break;
@@ -619,7 +618,7 @@ namespace Fennolix.Core
                         }
                     }
                     break;
-                case "Creature":
+                case CreatureView.Tag:
                     {
                         var equippedEquipment = EquipmentSaveRepository.GetEquippedCell(EquipmentCell.EquipmentCellType.RightHand);
                         var creature = e.ObjectView.GetComponent<CreatureView>();
@@ -655,7 +654,7 @@ namespace Fennolix.Core
                                         _view.PlaySound(SoundsManagerView.SoundType.MakeHit);
                                         _view.PlayParticleEffect(ParticlesPoolView.EffectType.NecroHit, e.Point);
                                         creature.TakeDamage(equippedImplement.DamageValue, _view.GetPlayerView());
-                                        InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, 3);
+                                        InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, ImplementItem.DefaultDurabilityDecreaseValue);
                                         _view.UpdateInventory(equippedImplement.Id, equippedEquipment.UniqueCode);
                                     }
                                 }
@@ -677,7 +676,7 @@ namespace Fennolix.Core
                                         _view.PlaySound(SoundsManagerView.SoundType.MakeHit);
                                         _view.PlayParticleEffect(ParticlesPoolView.EffectType.AnimalHit, e.Point);
                                         creature.TakeDamage(equippedImplement.DamageValue, _view.GetPlayerView());
-                                        InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, 3);
+                                        InventorySaveRepository.DecreaseDurability(equippedImplement, equippedEquipment.UniqueCode, ImplementItem.DefaultDurabilityDecreaseValue);
                                         _view.UpdateInventory(equippedImplement.Id, equippedEquipment.UniqueCode);
                                     }
                                 }

@@ -123,8 +123,7 @@ namespace Fennolix.Core
         /// </summary>
         public void Init()
         {
-            var gameModel = new CoreGameModel();
-            new CoreGameController(this, gameModel);
+            new CoreGameController(this, new CoreGameModel());
 
             // Wired before _playerView.Init so a landing raised during player setup is still
             // relayed.
@@ -209,8 +208,7 @@ namespace Fennolix.Core
                 this.SaveCurrentWorld();
                 // Reads the world back from the repository after SaveCurrentWorld has written the
                 // player point, time of day, items and forests into it.
-                var currentWorldToSave = WorldSaveRepository.GetCurrentWorld();
-                SavingManager.Instance.SaveWorldFile(currentWorldToSave);
+                SavingManager.Instance.SaveWorldFile(WorldSaveRepository.GetCurrentWorld());
 
                 // Switching to MainMenu deactivates this GameObject, which fires OnDisable; the
                 // coroutine runs its remaining statements because this closure is already
@@ -264,9 +262,7 @@ namespace Fennolix.Core
         public void SaveCurrentWorld()
         {
             // save position
-            var playerTransform = this._playerView.transform;
-
-            WorldSaveRepository.SetPlayerPoint(playerTransform.position);
+            WorldSaveRepository.SetPlayerPoint(this._playerView.transform.position);
 
             // reset timers and invokes
             this._tutorialView.ResetTutorial();

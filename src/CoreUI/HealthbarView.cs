@@ -1,6 +1,7 @@
 namespace Fennolix.CoreUI
 {
     using Fennolix.Components;
+    using Fennolix.Environment.Player;
     using UnityEngine;
     using UnityEngine.UI;
 
@@ -34,7 +35,7 @@ namespace Fennolix.CoreUI
             // Empty position is one full bar width to the left; for example, with x = 0 and width
             // 200 it is x = -200.
             this._emptyPosition = new Vector2(this._progressbarRectTransform.anchoredPosition.x - _progressbarRectTransform.sizeDelta.x, this._progressbarRectTransform.anchoredPosition.y);
-            this._currentValue = 100;
+            this._currentValue = PlayerModel.MaxHealthPoints;
             
             CalculateProgressbarPosition();
         }
@@ -62,7 +63,7 @@ namespace Fennolix.CoreUI
         {
             // Value is read as a percentage and not clamped, so 50 puts the bar halfway; values
             // outside 0–100 make Lerp clamp to the full or empty position.
-            var percentage = this._currentValue / 100f;
+            var percentage = this._currentValue / (float)PlayerModel.MaxHealthPoints;
             this._progressbarRectTransform.anchoredPosition = Vector2.Lerp(this._emptyPosition, this._fullPosition, percentage);
         }
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Fennolix.Components;
+using Fennolix.Environment.Player;
 
 namespace Fennolix.CoreUI
 {
@@ -32,7 +33,7 @@ namespace Fennolix.CoreUI
             // The empty position is one bar width to the left, so at 0 the bar sits fully outside
             // its full spot.
             _emptyPosition = new Vector2(_progressbarRectTransform.anchoredPosition.x - _progressbarRectTransform.sizeDelta.x, _progressbarRectTransform.anchoredPosition.y);
-            _currentValue = 100;
+            _currentValue = PlayerModel.MaxHungryPoints;
             CalculateProgressbarPosition();
         }
 
@@ -58,8 +59,8 @@ namespace Fennolix.CoreUI
         private void CalculateProgressbarPosition()
         {
             // The scale is 0 to 100, so 50 gives k = 0.5, halfway between empty and full; values
-            // outside the range are extrapolated by Lerp.
-            var k = _currentValue / 100.0f; 
+            // outside the range are clamped by Lerp.
+            var k = _currentValue / (float)PlayerModel.MaxHungryPoints;
             _progressbarRectTransform.anchoredPosition = Vector2.Lerp(_emptyPosition, _fullPosition, k);
         }
     }

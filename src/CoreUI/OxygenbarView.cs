@@ -1,5 +1,6 @@
 using UnityEngine;
 using Fennolix.Components;
+using Fennolix.Environment.Player;
 
 namespace Fennolix.CoreUI
 {
@@ -29,7 +30,7 @@ namespace Fennolix.CoreUI
         {
             _fullPosition = _progressbarRectTransform.anchoredPosition;
             _emptyPosition = new Vector2(_progressbarRectTransform.anchoredPosition.x - _progressbarRectTransform.sizeDelta.x, _progressbarRectTransform.anchoredPosition.y);
-            _currentValue = 30;
+            _currentValue = PlayerModel.MaxOxygen;
             CalculateProgressbarPosition();
         }
 
@@ -54,7 +55,7 @@ namespace Fennolix.CoreUI
         private void CalculateProgressbarPosition()
         {
             // The scale is 0 to 30, so 15 gives k = 0.5 and 30 gives a full bar.
-            var k = _currentValue / 30.0f; 
+            var k = _currentValue / (float)PlayerModel.MaxOxygen;
             _progressbarRectTransform.anchoredPosition = Vector2.Lerp(_emptyPosition, _fullPosition, k);
         }
     }

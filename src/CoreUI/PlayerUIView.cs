@@ -21,7 +21,7 @@ namespace Fennolix.CoreUI
         private RectTransform _hitEffect;
 
         /// <summary>
-        /// The oxygen bar is not initialised here because it sets itself up in its own Start.
+        /// The oxygen bar is not initialised here because it sets itself up in its own Awake.
         /// </summary>
         public void Init()
         {

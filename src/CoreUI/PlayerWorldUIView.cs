@@ -134,7 +134,7 @@ namespace Fennolix.CoreUI
 
             // The controller is kept alive only by its event subscriptions on this view, so no
             // field holds it.
-            var controller = new PlayerWorldUIController(this);
+            new PlayerWorldUIController(this);
         }
 
         /// <summary>
