@@ -28,7 +28,7 @@ namespace Fennolix.BuildSystem
         /// <summary>
         /// Rotation about the vertical axis adjusted by Q and E; it starts at zero.
         /// </summary>
-        private float rotZ = 0f;
+        private float rotY = 0f;
 
         private void Update()
         {
@@ -49,8 +49,8 @@ namespace Fennolix.BuildSystem
             {                         
                 // Rotation and height change every frame while a key is held, so the step per
                 // second depends on frame rate.
-                if (Input.GetKey(KeyCode.Q)) rotZ -= 5;
-                else if (Input.GetKey(KeyCode.E)) rotZ += 5;
+                if (Input.GetKey(KeyCode.Q)) rotY -= 5;
+                else if (Input.GetKey(KeyCode.E)) rotY += 5;
                 if (Input.GetKey(KeyCode.R)) heightY += 0.1f;
                 else if (Input.GetKey(KeyCode.F)) heightY -= 0.1f;
                 // Re-raycasts and repositions the preview every frame while building.
@@ -72,7 +72,7 @@ namespace Fennolix.BuildSystem
             Debug.Log("HideBuildingMode()");
             // Height and rotation are reset so the next build session starts from zero.
             heightY = 0;
-            rotZ = 0;
+            rotY = 0;
             currentRot = new Vector3(0,0,0);
             isBuilding = false;
             if (currentPreview != null) Destroy(currentPreview.gameObject);
@@ -84,20 +84,19 @@ namespace Fennolix.BuildSystem
             // is made.
             if (currentPreview != null) Destroy(currentPreview.gameObject);
             
-            GameObject o = Instantiate(currentObject.preview, currentPos, Quaternion.identity);
-            currentPreview = o.GetComponent<PreviewObject>();
-            isRoof = o.GetComponent<PreviewObject>().isRoof;
+            GameObject preview = Instantiate(currentObject.preview, currentPos, Quaternion.identity);
+            currentPreview = preview.GetComponent<PreviewObject>();
+            isRoof = currentPreview.isRoof;
             // Kept hidden until the first raycast hit, so it never shows at a stale position.
             currentPreview.gameObject.SetActive(false);
         }
 
         public void StartPreview()
         {
-            var viewportRay = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
             // Casts from the screen centre, up to 10 units, against only the layers the current
             // object allows.
-            Ray r = Camera.main.ScreenPointToRay(new Vector3(Screen.width/2, Screen.height/2, 0));
-            if (Physics.Raycast(r, out hit, 10, currentObject.LayerMask))
+            Ray ray = Camera.main.ScreenPointToRay(new Vector3(Screen.width/2, Screen.height/2, 0));
+            if (Physics.Raycast(ray, out hit, 10, currentObject.LayerMask))
             {
                 // When the ray misses, the preview stays at its last position and is not hidden
                 // again.
@@ -121,7 +120,7 @@ namespace Fennolix.BuildSystem
             currentPos += Vector3.one * offset;
 
             currentPreview.transform.position = currentPos;
-            currentPreview.transform.rotation = Quaternion.Euler(0, rotZ, 0);
+            currentPreview.transform.rotation = Quaternion.Euler(0, rotY, 0);
 
             // A hit on a matching snap point overrides the grid position with that point's exact
             // position.
@@ -163,14 +162,13 @@ namespace Fennolix.BuildSystem
             // Returns null when nothing is hit yet or the spot is blocked; callers must handle
             // null.
             if (!currentPreview.gameObject.activeSelf) return null;
-            PreviewObject p = currentPreview.GetComponent<PreviewObject>();
-            if (p.IsBuildable)
+            if (currentPreview.IsBuildable)
             {
                 // Uses currentPos, which includes any snap-point override, rather than the preview
                 // transform.
-                GameObject o = Instantiate(currentObject.buildPrefab, currentPos, currentPreview.transform.rotation);
-                o.transform.parent = _currentWorldHolder;
-                return o;
+                GameObject construction = Instantiate(currentObject.buildPrefab, currentPos, currentPreview.transform.rotation);
+                construction.transform.parent = _currentWorldHolder;
+                return construction;
             }
 
             return null;

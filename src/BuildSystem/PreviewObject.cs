@@ -4,7 +4,7 @@ using UnityEngine;
 namespace Fennolix.BuildSystem
 {
     /// <summary>
-    /// Follows the cursor and tracks nearby Buildable colliders to decide whether the spot is free.
+    /// Tracks nearby Buildable colliders to decide whether the spot is free.
     /// </summary>
     public class PreviewObject : MonoBehaviour
     {
@@ -59,14 +59,14 @@ namespace Fennolix.BuildSystem
             {
                 // Loops once per child but sets every listed renderer each time; the result
                 // matches a single pass.
-                foreach (Transform child1 in transform)
+                foreach (Transform child in transform)
                 {
                     _previewRenderers.ForEach(x => x.material = green);
                 }
             }
             else
             {
-                foreach (Transform child1 in transform)
+                foreach (Transform child in transform)
                 {
                     _previewRenderers.ForEach(x => x.material = red);
                 }

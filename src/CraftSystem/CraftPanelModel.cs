@@ -31,7 +31,7 @@ namespace Fennolix.CraftSystem
             Campfire = 5,
             Anvil = 6,
             Workshop = 7,
-        };
+        }
 
         public CraftBlueprint CurrentBlueprint;
 

@@ -46,8 +46,8 @@ namespace Fennolix.InventorySystem
         {
             // Fraction of durability left, e.g. 30 of 120 gives 0.25 of the way from empty to
             // full.
-            var y = (float)_currentValue / (float)_maxValue;
-            _progressbarRectTransform.anchoredPosition = Vector2.Lerp(_emptyPosition, _fullPosition, y);        
+            var fraction = (float)_currentValue / _maxValue;
+            _progressbarRectTransform.anchoredPosition = Vector2.Lerp(_emptyPosition, _fullPosition, fraction);        
         }
     }
 }

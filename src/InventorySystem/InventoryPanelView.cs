@@ -144,8 +144,8 @@ namespace Fennolix.InventorySystem {
         public void Fill(List<InventoryCell> cells) {
             // Destroy runs at the end of the frame, so old children are still under the grid while
             // the new slots are added.
-            foreach (Transform children in _gridLayoutGroup.transform) {
-                Destroy(children.gameObject);
+            foreach (Transform child in _gridLayoutGroup.transform) {
+                Destroy(child.gameObject);
             }
 
             // Only filled slots are tracked; the empty padding slots are never added, so indices
@@ -200,8 +200,7 @@ namespace Fennolix.InventorySystem {
             // missing slot is ignored.
             var slot = _currentInventorySlots.FirstOrDefault(x => x.GetId() == id && x.GetUniqueCode() == uniqueCode);
             if(slot == null) return;
-            var durability = InventorySaveRepository.Get(id, uniqueCode).Durability;
-            slot.UpdateDurability(durability);
+            slot.UpdateDurability(InventorySaveRepository.Get(id, uniqueCode).Durability);
         }
         
         public void ShowTooltip(Item item, string uniqueCode) {

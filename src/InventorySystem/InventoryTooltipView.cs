@@ -34,7 +34,8 @@ namespace Fennolix.InventorySystem
             _dropButton.onClick.AddListener(delegate
             {
                 OnDropPressed?.Invoke(this, EventArgs.Empty);
-            }); _useButton.onClick.AddListener(delegate
+            });
+            _useButton.onClick.AddListener(delegate
             {
                 OnUsePressed?.Invoke(this, EventArgs.Empty);
             });

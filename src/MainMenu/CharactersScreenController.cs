@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Fennolix.SavingSystem;
+using Fennolix.Environment.Player;
 
 namespace Fennolix.MainMenu
 {
@@ -76,9 +77,9 @@ namespace Fennolix.MainMenu
 				Id = Guid.NewGuid().ToString(),
 				Name = e.Name,
 				Gold = 0,
-				Hp = 100,
-				HnP = 100,
-				Oxygen = 30
+				Hp = PlayerModel.MaxHealthPoints,
+				HnP = PlayerModel.MaxHungryPoints,
+				Oxygen = PlayerModel.MaxOxygen
 			});
 			SavingManager.Instance.Save();
 			

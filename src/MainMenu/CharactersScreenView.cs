@@ -66,7 +66,7 @@ namespace Fennolix.MainMenu
 				listItemView.Id = character.Id;
 				listItemView.NameText.text = character.Name;
 				listItemView.GoldCountText.text = character.Gold.ToString();
-				// Id and texts are set before Init so the item's handlers see the right Id.
+				// Id and texts are set before Init.
 				listItemView.Init();
 				listItemView.OnItemPressed += (object sender, CharacterListItemView.CharacterListItemEventArgs e) =>
 					OnCharacterItemPressed?.Invoke(sender, e);

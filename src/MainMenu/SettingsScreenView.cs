@@ -30,23 +30,23 @@ namespace Fennolix.MainMenu
         public void Init()
         {
             _backButton.onClick.AddListener(() => Save());
-            _shadowsToggle.onValueChanged.AddListener(_ => ShadowToggled(_));
-            _detailDistanceSlider.onValueChanged.AddListener(_ =>
+            _shadowsToggle.onValueChanged.AddListener(isOn => ShadowToggled(isOn));
+            _detailDistanceSlider.onValueChanged.AddListener(value =>
             {
                 // The cast truncates: 150.7 becomes 150, and the label shows the same whole
                 // number.
-                _startTerrain.detailObjectDistance = (int) _;
-                _detailDistanceValueText.text = ((int) _).ToString();
+                _startTerrain.detailObjectDistance = (int) value;
+                _detailDistanceValueText.text = ((int) value).ToString();
             });
-            _cameraDistanceSlider.onValueChanged.AddListener(_ =>
+            _cameraDistanceSlider.onValueChanged.AddListener(value =>
             {
-                _camera.farClipPlane = (int) _;
-                _cameraDistanceValueText.text = ((int) _).ToString();
+                _camera.farClipPlane = (int) value;
+                _cameraDistanceValueText.text = ((int) value).ToString();
             });
-            _qualitySlider.onValueChanged.AddListener(_ =>
+            _qualitySlider.onValueChanged.AddListener(value =>
             {
-                QualitySettings.lodBias = _;
-                _qualityValueText.text = _.ToString("0.0");
+                QualitySettings.lodBias = value;
+                _qualityValueText.text = value.ToString("0.0");
             });
 
                 // Applies saved values directly, so the scene reflects them even before Show is

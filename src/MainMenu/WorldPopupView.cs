@@ -117,7 +117,7 @@ namespace Fennolix.MainMenu
 		public void SetPercentCompleted(int percent)
 		{
 			// Shows progress out of 100, for example 42 gives "… 42/100".
-			_percentCompletedText.text = LanguageManager.Instance.GetTextValue("#GENERATING_WORLD:") + " " + percent + "/" + 100;
+			_percentCompletedText.text = LanguageManager.Instance.GetTextValue("#GENERATING_WORLD:") + " " + percent + "/100";
 		}
 
 		private void HandleHidden()

@@ -75,7 +75,7 @@ namespace Fennolix.MainMenu
                 Id = Guid.NewGuid().ToString(),
                 Name = _model.CurrentPopupWorldName,
                 Version = Application.version,
-                Size = 2400,
+                Size = World.DefaultSize,
                 Heights = e.Heights,
                 Alphamaps = e.Alphamaps,
             };
@@ -169,7 +169,7 @@ namespace Fennolix.MainMenu
         [SerializeField] private VerticalLayoutGroup _slotsLayoutGroup;
         [SerializeField] private WorldPopupView _createWorldPopupView;
         [SerializeField] private WorldListItemView _worldListItemPrefab;
-        [SerializeField] private Core.WorldFrameView _worldFrameView;
+        [SerializeField] private WorldFrameView _worldFrameView;
 
         public event EventHandler OnBackButtonPressed;
         public event EventHandler OnCreateWorldButtonPressed;
@@ -198,7 +198,7 @@ namespace Fennolix.MainMenu
             _worldFrameView.OnPercentCompleted += (sender, e) => OnPercentCompleted?.Invoke(sender, e);
             _worldFrameView.OnGeneratingFinished += (sender, e) => OnGeneratingFinished?.Invoke(sender, e);
             // The controller is kept alive by its subscriptions to this view's events.
-            var controller = new WorldsScreenController(this, new WorldsScreenModel());
+            new WorldsScreenController(this, new WorldsScreenModel());
         }
 
         public void HideCreateWorldPopup()

@@ -24,7 +24,7 @@ namespace Fennolix.TutorialSystem
             _view.OnTaskLoaded += HandleTaskLoaded;
             _view.OnMovement += HandleMovement;
             _view.OnRotation += HandleRotation;
-            _view.OnItemTouched += HandleItem;
+            _view.OnItemTouched += HandleItemTouched;
             _view.OnHealthHungryShowed += HandleHealthHungryShowed;
             _view.OnPlayerPickedUp += HandlePlayerPickedUp;
             _view.OnInventoryButtonPressed += HandleInventoryButtonPressed;
@@ -33,7 +33,7 @@ namespace Fennolix.TutorialSystem
             _view.OnTooltipDropPressed += HandleTooltipDropPressed;
             _view.OnTabPressed += HandleTabPressed;
             _view.OnCraftTabPressed += HandleCraftTabPressed;
-            _view.OnSlotPressed += OnSlotPressed;
+            _view.OnSlotPressed += HandleSlotPressed;
             _view.OnCraftPressed += HandleCraftPressed;
         }
 
@@ -127,7 +127,7 @@ namespace Fennolix.TutorialSystem
             }
         }
 
-        private void OnSlotPressed(object sender, InventorySlotView.InventorySlotEventArgs e)
+        private void HandleSlotPressed(object sender, InventorySlotView.InventorySlotEventArgs e)
         {
             if (_model.IsCompleted || _model.CurrentTask == null)
             {
@@ -182,7 +182,7 @@ namespace Fennolix.TutorialSystem
             // Counts are refreshed before the checks so the panel shows the pickup that may
             // complete the task.
             _view.UpdateTaskConditionPanel(_model.CurrentTask);
-            // TouchCookie needs the touch on item 44 (see HandleItem) before a pickup completes
+            // TouchCookie needs the touch on item 44 (see HandleItemTouched) before a pickup completes
             // it.
             if (_model.CurrentTask.TaskType == TutorialModel.TaskType.TouchCookie && _model.IsAdditionalActionCompleted)
             {
@@ -213,7 +213,7 @@ namespace Fennolix.TutorialSystem
             }
         }
 
-        private void HandleItem(object sender, PlayerObjectsInteractor.ObjectInteractItemEventArgs e)
+        private void HandleItemTouched(object sender, PlayerObjectsInteractor.ObjectInteractItemEventArgs e)
         {
             if (_model.IsCompleted)
             {

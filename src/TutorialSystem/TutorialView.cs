@@ -304,9 +304,9 @@ namespace Fennolix.TutorialSystem
                     _currentParent = null;
                     break;
                 case TutorialModel.TaskType.PressBerriesItemSlot:
-                    var inventorySlotView1 = _inventoryPanelView.GetSlot(2);
-                    inventorySlotView1.transform.parent = _currentParent;
-                    inventorySlotView1.transform.SetSiblingIndex(_currentSiblingIndex);
+                    inventorySlotView = _inventoryPanelView.GetSlot(2);
+                    inventorySlotView.transform.parent = _currentParent;
+                    inventorySlotView.transform.SetSiblingIndex(_currentSiblingIndex);
                     _currentParent = null;
                     break;
                 case TutorialModel.TaskType.OpenCraftTab:
