@@ -394,9 +394,9 @@ namespace Fennolix.Core
                 case BushView.Tag:
                     {
                         var bush = _model.CurrentObjectInteractEventArgs.ObjectView.GetComponent<BushView>();
-                        // Berries are added with an empty unique code and a durability of -1,
+                        // Berries are added with an empty unique code and an empty durability,
                         // which are the values used for stackable items without wear.
-                        InventorySaveRepository.AddItem(_view.GetItem(bush.BerriesId), string.Empty, -1);
+                        InventorySaveRepository.AddItem(_view.GetItem(bush.BerriesId), string.Empty, InventoryCell.EmptyDurability);
                         bush.Bush.HasBerries = false;
                         bush.UpdateView();
                         _view.UpdateInventory();

@@ -178,7 +178,7 @@ namespace Fennolix.Environment.ForestData
 				}
 				
 				// 5 of 99 rolls add an animal; a null result skips the rest of this round.
-				if( Random.Range(1, 100) <= 5)
+				if( Random.Range(1, 100) <= ForestGenerator.AnimalChance)
 				{
 					var animalInWorld = ForestGenerator.AddAnimal(forestView.Forest, forestView.Forest.Size);
 					if (animalInWorld == null)
@@ -209,7 +209,7 @@ namespace Fennolix.Environment.ForestData
 				}
 				
 				// 20 of 99 rolls add a bush; a null bush skips the rest of this round.
-				if( Random.Range(1, 100) <= 20)
+				if( Random.Range(1, 100) <= ForestGenerator.BushEvolutionAppearChance)
 				{
 					var bush = ForestGenerator.AddBush(forestView.Forest, forestView.Forest.Size);
 					if (bush == null)
@@ -227,7 +227,7 @@ namespace Fennolix.Environment.ForestData
 					Debug.Log("INSTANTIATE: " + bushView.name);
 				}
 				
-				if( Random.Range(1, 100) <= 20)
+				if( Random.Range(1, 100) <= ForestGenerator.FungusEvolutionAppearChance)
 				{
 					var fungus = ForestGenerator.AddFungus(forestView.Forest, forestView.Forest.Size);
 					if (fungus == null)
