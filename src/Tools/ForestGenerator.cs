@@ -12,6 +12,7 @@ namespace Fennolix.Tools
         public const int MaxForestCount = 80;
 
         public const int AnimalChance = 5;
+        public const int PigChance = 30;
         public const int FungusEvolutionAppearChance = 20;
         public const int BushEvolutionAppearChance = 20;
 
@@ -117,8 +118,8 @@ namespace Fennolix.Tools
                     if (landedValue == null || landedValue.Position.y < 60) continue;
                     
                     
-                    // About 30 of 99 are pigs and the rest ducks.
-                    var creatureType = Random.Range(1, 100) <= 30
+                    // About PigChance (30) of 99 are pigs and the rest ducks.
+                    var creatureType = Random.Range(1, 100) <= PigChance
                         ? CreatureModel.CreatureType.Pig
                         : CreatureModel.CreatureType.Duck;
                     forest.Animals.Add(new CreatureInWorld()
@@ -187,7 +188,7 @@ namespace Fennolix.Tools
             if (landedValue == null || landedValue.Position.y < 60)
                 return null;
 
-            var creatureType = Random.Range(1, 100) <= 30
+            var creatureType = Random.Range(1, 100) <= PigChance
                 ? CreatureModel.CreatureType.Pig
                 : CreatureModel.CreatureType.Duck;
             return new CreatureInWorld()
